@@ -1,0 +1,28 @@
+using Telerik.CommonInstaller.DataModels.Interfaces;
+using Telerik.CommonInstaller.Detection;
+
+namespace Telerik.CommonInstaller.Application.Helpers
+{
+    internal static class IProductExtensions
+    {
+        /// <summary>
+        /// Returns Installed as soon as one package is installed. An empty InstallPackages gives
+        /// NotInstalled.
+        /// </summary>
+        public static InstallationState GetInstallationState(this IInstallInfo telerikProduct)
+        {
+            var detector = new InstallationStateDetector();
+
+            // If any package is installed, count it as installed.
+            foreach (var package in telerikProduct.InstallPackages)
+            {
+                if (detector.GetInstallationState(package.Installer) == InstallationState.Installed)
+                {
+                    return InstallationState.Installed;
+                }
+            }
+
+            return InstallationState.NotInstalled;
+        }
+    }
+}

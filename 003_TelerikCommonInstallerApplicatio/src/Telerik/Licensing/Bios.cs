@@ -1,0 +1,54 @@
+using System.Management;
+
+namespace Telerik.Licensing
+{
+    /// <summary>
+    /// Passes the Win32_BIOS class name to Device and supplies the properties used for the machine
+    /// identifier.
+    /// </summary>
+    internal class Bios : Device
+    {
+        #region Constants
+
+        private const string WmiClass = "Win32_BIOS";
+
+        #endregion
+
+        #region Fields
+
+        /// <summary>
+        /// Defines what WMI properties to use for hashing.
+        /// </summary>
+        private readonly string[] _wmiProperties = {
+            "Manufacturer",
+            "SerialNumber",
+            "Name"
+        };
+
+        #endregion
+
+        public Bios()
+            : base(Bios.WmiClass)
+        {
+        }
+
+        #region Public methods
+
+        /// <summary>
+        /// Gets the properties used to get a hashed value that identifies the machine uniquely.
+        /// </summary>
+        /// <returns>An array of WMI properties used to uniquely identity the machine.</returns>
+        public override string [] GetWmiProperties()
+        {
+            return this._wmiProperties;
+        }
+
+        // Gets the ID of the WMI class that is definitely present on the device.
+        public static string GetId()
+        {
+            // The ID comes from the shared Device.GetId, selected by this type.
+            return Device.GetId(typeof(Bios));
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.DataModels
+{
+    /// <summary>
+    /// License kind passed with website download requests.
+    /// </summary>
+    public enum LicenseType
+    {
+        Free,
+        Trial,
+        Purchase
+    }
+}

@@ -1,0 +1,41 @@
+namespace Telerik.CommonInstaller.DataModels
+{
+    /// <summary>
+    /// Source kind for the vendor website, identified by product code, version, file id and license
+    /// type, all set only at construction.
+    /// </summary>
+    public class TelerikWebsiteDownloadSourceKind : DownloadSourceKind
+    {
+        public TelerikWebsiteDownloadSourceKind(string productCode, string version, int fileId, LicenseType licenseType)
+        {
+            this.ProductCode = productCode;
+            this.Version = version;
+            this.ProductFileId = fileId;
+            this.LicenseType = licenseType;
+        }
+
+        public string ProductCode
+        {
+            get;
+            private set;
+        }
+
+        public string Version
+        {
+            get;
+            private set;
+        }
+
+        public int ProductFileId
+        {
+            get;
+            private set;
+        }
+
+        public LicenseType LicenseType
+        {
+            get;
+            private set;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telerik.CommonInstaller.Installation.Helpers
+{
+    /// <summary>
+    /// Overall outcome of an installer operation.
+    /// </summary>
+    public enum MsiOperationResultType
+    {
+        Success,
+        FatalError,
+        Canceled
+    }
+}
