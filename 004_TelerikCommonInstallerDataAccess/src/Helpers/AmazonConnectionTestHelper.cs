@@ -1,7 +1,7 @@
 using System.IO;
 using System.Net;
 
-namespace Telerik.CommonInstaller.ProductVersionService.Helpers
+namespace Telerik.CommonInstaller.DataAccess.Helpers
 {
     /// <summary>
     /// Checks once whether the download storage test file can be fetched, and caches the answer for

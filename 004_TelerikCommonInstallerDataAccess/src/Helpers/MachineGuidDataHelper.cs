@@ -6,7 +6,7 @@ using System.Xml;
 using Telerik.CommonInstaller.SystemWrappers.FileSystem;
 using Telerik.CommonInstaller.SystemWrappers.Helpers;
 
-namespace Telerik.CommonInstaller.ProductVersionService.Helpers
+namespace Telerik.CommonInstaller.DataAccess.Helpers
 {
     /// <summary>
     /// Keeps a per-user identifier in an encoded XML file in the user settings directory, creating

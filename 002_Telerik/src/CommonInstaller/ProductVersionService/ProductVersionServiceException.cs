@@ -1,0 +1,16 @@
+using System;
+
+namespace Telerik.CommonInstaller.ProductVersionService
+{
+    /// <summary>
+    /// Raised when the web service answers with a fault; connectivity failures use
+    /// ProductVersionServiceConnectivityException instead.
+    /// </summary>
+    public class ProductVersionServiceException : Exception
+    {
+        public ProductVersionServiceException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}
