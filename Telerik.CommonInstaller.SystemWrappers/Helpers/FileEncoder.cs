@@ -1,0 +1,40 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml;
+
+namespace Telerik.CommonInstaller.SystemWrappers.Helpers
+{
+    /// <summary>
+    /// Keeps small settings files encrypted for the current Windows user (DPAPI), so another user
+    /// cannot read them.
+    /// </summary>
+    public static class FileEncoder
+    {
+        /// <summary>
+        /// Overwrites the file with the encrypted UTF-8 text.
+        /// </summary>
+        public static void Encode(string text, string path)
+        {
+            var data = ProtectedData.Protect(Encoding.UTF8.GetBytes(text), null, DataProtectionScope.CurrentUser);
+            File.WriteAllBytes(path, data);
+        }
+
+        public static string Decode(string path)
+        {
+            var data = ProtectedData.Unprotect(File.ReadAllBytes(path), null, DataProtectionScope.CurrentUser);
+            return Encoding.UTF8.GetString(data);
+        }
+
+        /// <summary>
+        /// Decodes the file and loads it as XML, without resolving external entities.
+        /// </summary>
+        public static XmlDocument DecodeToXmlDocument(string path)
+        {
+            var document = new XmlDocument();
+            document.XmlResolver = null;
+            document.LoadXml(Decode(path));
+            return document;
+        }
+    }
+}
