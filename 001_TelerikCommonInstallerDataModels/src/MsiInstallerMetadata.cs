@@ -69,6 +69,10 @@ namespace Telerik.CommonInstaller.DataModels.Immutable
         [XmlArrayItem("Id")]
         public string[] AdditionalSoftwareInfoRefs { get; set; }
 
+        [XmlArray("RelatedInstallersUpgradeCodes")]
+        [XmlArrayItem("UpgradeCode")]
+        public System.Guid[] RelatedInstallersUpgradeCodes { get; set; }
+
         /// <summary>
         /// Gets or sets the command line switches to pass to the MSI installer.
         /// </summary>

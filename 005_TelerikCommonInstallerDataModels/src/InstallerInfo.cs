@@ -138,6 +138,14 @@ namespace Telerik.CommonInstaller.DataModels
             set;
         }
 
+        [XmlArrayItem("StartProcess")]
+        [XmlArray("PostInstallActions")]
+        public List<PostInstallerActions.StartProcessActionInfo> PostInstallActions
+        {
+            get;
+            set;
+        }
+
         /// <summary>
         /// Each installer kind supplies its own detection; for an EXE it is assigned after load,
         /// for an MSI it comes from the product code.

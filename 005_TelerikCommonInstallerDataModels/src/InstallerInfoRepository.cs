@@ -43,6 +43,7 @@ namespace Telerik.CommonInstaller.DataModels
         [XmlArrayItem("CredentialInput", typeof(Installation.CredentialFieldInfo))]
         [XmlArrayItem("LoadTestInput", typeof(Installation.LoadTestFieldInfo))]
         [XmlArrayItem("SitefinityInput", typeof(Installation.SitefinityInputFieldInfo))]
+        [XmlArrayItem("RunSitefinityInput", typeof(PostInstallerActions.RunSitefinityInputFieldInfo))]
         [XmlArrayItem("TeamPulseInput", typeof(Installation.TeamPulseInputFieldInfo))]
         public List<Installation.InputFieldInfo> InputFields { get; set; }
 
@@ -91,6 +92,7 @@ namespace Telerik.CommonInstaller.DataModels
                 RequiredSpaceEstimate = metadata.RequiredSpaceEstimate / MByteSize,
                 TimeEstimate = InstallerTimeEstimates.SingleOrDefault(x => x.Id == metadata.TimeEstimateId),
                 HasRepair = metadata.HasRepair,
+                RelatedInstallersUpgradeCodes = metadata.RelatedInstallersUpgradeCodes?.ToList(),
                 Prerequisites = (from prereqRef in prerequisiteRefs select Prerequisites.SingleOrDefault(x => x.Id == prereqRef) into p where p != null select p).ToArray(),
                 RequiredCondition = Detections.Where(x => x.Id == metadata.RequiredConditionRef).FirstOrDefault(),
                 BlockingCondition = Detections.Where(x => x.Id == metadata.BlockingConditionRef).FirstOrDefault(),
@@ -107,13 +109,13 @@ namespace Telerik.CommonInstaller.DataModels
         /// Describes a download from the Telerik website. fileSize is passed through as the
         /// required space in bytes, with no conversion.
         /// </summary>
-        public DownloadSourceInfo GetTelerikWebsiteDownloadInfo(string productCode, string productVersion, int productFileId, LicenseType licenseType, long fileSize, string downloadName)
+        public DownloadSourceInfo GetTelerikWebsiteDownloadInfo(string productCode, string productVersion, int productFileId, DownloadOptionFile downloadOption, LicenseType licenseType, long fileSize, string downloadName)
         {
             return new DownloadSourceInfo()
             {
                 RequiredSpaceInBytes = fileSize,
                 TargetFileName = downloadName,
-                Kind = new TelerikWebsiteDownloadSourceKind(productCode, productVersion, productFileId, licenseType)
+                Kind = new TelerikWebsiteDownloadSourceKind(productCode, productVersion, productFileId, downloadOption, licenseType)
             };
         }
 

@@ -7,6 +7,9 @@ namespace Telerik.CommonInstaller.DataModels
     {
         Free,
         Trial,
-        Purchase
+        Purchase,
+        Purchased = Purchase,
+        Commercial = Purchase,
+        EducationalEdition
     }
 }

@@ -53,6 +53,16 @@ namespace Telerik.CommonInstaller.DataModels
            set;
        }
 
+       /// <summary>
+       /// Upgrade codes of other products whose installed versions this one takes the place of.
+       /// </summary>
+       [XmlArrayItem("UpgradeCode")]
+       public List<Guid> RelatedInstallersUpgradeCodes
+       {
+           get;
+           set;
+       }
+
        public override DetectionInfoBase DetectionInfo
        {
            get

@@ -6,8 +6,9 @@ namespace Telerik.CommonInstaller.DataModels
     /// </summary>
     public class TelerikWebsiteDownloadSourceKind : DownloadSourceKind
     {
-        public TelerikWebsiteDownloadSourceKind(string productCode, string version, int fileId, LicenseType licenseType)
+        public TelerikWebsiteDownloadSourceKind(string productCode, string version, int fileId, DownloadOptionFile file, LicenseType licenseType)
         {
+            this.File = file;
             this.ProductCode = productCode;
             this.Version = version;
             this.ProductFileId = fileId;
@@ -33,6 +34,15 @@ namespace Telerik.CommonInstaller.DataModels
         }
 
         public LicenseType LicenseType
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// The release file of the new download system; null for the older one.
+        /// </summary>
+        public DownloadOptionFile File
         {
             get;
             private set;

@@ -6,6 +6,10 @@ namespace Telerik.CommonInstaller.DataModels.Detection
     public enum RegistryPlatform
     {
         X86,
-        X64
+        X64,
+        [System.Xml.Serialization.XmlIgnore]
+        x86 = X86,
+        [System.Xml.Serialization.XmlIgnore]
+        x64 = X64
     }
 }

@@ -7,5 +7,8 @@ namespace Telerik.CommonInstaller.DataModels.Detection
 	{
 		CurrentUser,
 		LocalMachine,
+		MSI,
+		[System.Xml.Serialization.XmlIgnore]
+		HKLM = LocalMachine,
 	}
 }

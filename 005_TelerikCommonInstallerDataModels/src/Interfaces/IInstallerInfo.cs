@@ -26,5 +26,7 @@ namespace Telerik.CommonInstaller.DataModels.Interfaces
 
         IList<IAdditionalSoftwareInfo> AdditionalSoftwareInfos { get; set; }
         List<AdditionalSoftwareRef> AdditionalSoftwareRefs { get; set; }
+
+        List<PostInstallerActions.StartProcessActionInfo> PostInstallActions { get; }
     }
 }

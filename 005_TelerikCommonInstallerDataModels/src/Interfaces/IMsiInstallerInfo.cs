@@ -16,5 +16,6 @@ namespace Telerik.CommonInstaller.DataModels.Interfaces
         UpgradeStrategy UpgradeStrategy { get; }
         IDictionary<string, string> AdditionalParameters { get; }
         bool HasRepair { get; }
+        List<Guid> RelatedInstallersUpgradeCodes { get; }
     }
 }
