@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Reflection;
-using Telerik.CommonInstaller.ErrorLogAnalysis.DataModel;
+using Telerik.CommonInstaller.ErrorLogAnalysis.DataModels;
 
 namespace Telerik.CommonInstaller.ErrorLogAnalysis
 {
@@ -36,7 +36,20 @@ namespace Telerik.CommonInstaller.ErrorLogAnalysis
 			return category.Solution;
 		}
 
-		internal InstallationLogAnalyzer(IList<ErrorCategory> errorCategories)
+		/// <summary>
+		/// Name of the first category whose error strings occur in the log, or null when none does.
+		/// </summary>
+		public virtual string GetErrorCategoryName(string logFileContent)
+		{
+			ErrorCategory category = this.GetErrorCategory(logFileContent);
+			if (category == null)
+			{
+				return null;
+			}
+			return category.Name;
+		}
+
+		public InstallationLogAnalyzer(IList<ErrorCategory> errorCategories)
 		{
 			this.errorCategories = errorCategories;
 		}
@@ -88,8 +101,8 @@ namespace Telerik.CommonInstaller.ErrorLogAnalysis
 				// A null resolver keeps the reader from fetching external entities or DTDs
 				// referenced by the file.
 				reader.XmlResolver = null;
-				XmlSerializer serializer = new XmlSerializer(typeof(ErrorClassifierXml));
-				ErrorClassifierXml errorClassifier = (ErrorClassifierXml)serializer.Deserialize(reader);
+				XmlSerializer serializer = new XmlSerializer(typeof(ErrorClassifier));
+				ErrorClassifier errorClassifier = (ErrorClassifier)serializer.Deserialize(reader);
 				List<ErrorCategory> errorCategories = errorClassifier.ErrorCategories;
 
 				return new InstallationLogAnalyzer(errorCategories: errorCategories);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace Telerik.CommonInstaller.ErrorLogAnalysis.DataModel
+namespace Telerik.CommonInstaller.ErrorLogAnalysis.DataModels
 {
     /// <summary>
     /// One failure category read from the settings file; a log matches it when any entry of
@@ -24,7 +24,7 @@ namespace Telerik.CommonInstaller.ErrorLogAnalysis.DataModel
     /// order.
     /// </summary>
     [XmlRoot("ErrorClassifier")]
-    public class ErrorClassifierXml
+    public class ErrorClassifier
     {
         public List<ErrorCategory> ErrorCategories { get; set; }
     }
