@@ -6,7 +6,7 @@ namespace Telerik.CommonInstaller.MsiWrappers.WindowsInstaller
 {
     public interface IWindowsInstallerOperator
     {
-        void EnableLog(InstallLogModes logModes, string logFile, bool append, bool flushEveryLine);
+        void EnableLog(InstallLogModes logModes, string logFile, bool forAppend, bool autoFlush);
         void InstallProduct(string packagePath, string commandLine);
         void UninstallProduct(string productCode, string commandLine);
         ExternalUIHandler SetExternalUI(ExternalUIHandler uiHandler, InstallLogModes messageFilter);
@@ -23,9 +23,9 @@ namespace Telerik.CommonInstaller.MsiWrappers.WindowsInstaller
     public class WindowsInstaller : IWindowsInstallerOperator, IWindowsInstallerDetector
     {
         //IWindowsInstallerOperator members
-        public void EnableLog(InstallLogModes logModes, string logFile, bool append, bool flushEveryLine)
+        public void EnableLog(InstallLogModes logModes, string logFile, bool forAppend, bool autoFlush)
         {
-            Installer.EnableLog(logModes, logFile, append, flushEveryLine);
+            Installer.EnableLog(logModes, logFile, forAppend, autoFlush);
         }
 
         public void InstallProduct(string packagePath, string commandLine)
