@@ -30,6 +30,7 @@ namespace Telerik.CommonInstaller.Tests.DataModels
     <Msi Id='runtime' Name='Runtime' ProductCode='" + RuntimeCode + @"'>
       <Version>4.8</Version>
       <BlockingCondition Id='noVs' />
+      <PostInstallActions><StartProcess Title='Start' InputFieldId='run' Directory='bin' ProcessFileName='app.exe' ProcessWindowStyle='Hidden' /></PostInstallActions>
     </Msi>
   </Installers>
   <Packages>
@@ -43,9 +44,12 @@ namespace Telerik.CommonInstaller.Tests.DataModels
   <PrerequisiteGroups>
     <PrerequisiteGroup Id='frameworks'><Prerequisite>runtimePrerequisite</Prerequisite></PrerequisiteGroup>
   </PrerequisiteGroups>
-  <AdditionalSoftwareList />
+  <AdditionalSoftwareList>
+    <SqlServerAdditionalSoftware Id='sql' PackageId='runtimePackage' ConditionId='netfx' />
+  </AdditionalSoftwareList>
   <InputFields>
     <InstallLocationInput Id='location' TargetProperty='INSTALLDIR' />
+    <RunSitefinityInput Id='run' SitefinityParametersFormatString='-user {0} -key {1}' />
     <FeatureSetInput Id='features'>
       <FeatureSet>
         <Feature Id='VsExtensions' GlobalFeatureId='vsIntegration'>
@@ -79,6 +83,8 @@ namespace Telerik.CommonInstaller.Tests.DataModels
             Assert.Equal(new[] { netfx, vs }, ((OrListDetectionInfo)repository.Detections.Single(d => d.Id == "either")).DetectionList);
             Assert.Same(vs, ((NotDetectionInfo)repository.Detections.Single(d => d.Id == "noVs")).Detection);
             Assert.Same(repository.Installers.Single(), repository.Prerequisites.Single().InstallPackage.Installer);
+            Assert.Same(repository.InstallPackages.Single(), repository.AdditionalSoftwareList.Single().Package);
+            Assert.Equal("run", repository.Installers.Single().PostInstallActions.Single().InputFieldId);
             var feature = ((FeatureSetFieldInfo)repository.InputFields.Single(f => f.Id == "features")).FeatureSetInfo.FeatureInfos.Single();
             Assert.Same(repository.Detections.Single(d => d.Id == "either"), feature.RequiredCondition);
             Assert.IsType<ParentSelectedFeatureConditionRef>(feature.FeatureInfos.Single().Condition);
