@@ -16,6 +16,7 @@ using Telerik.CommonInstaller.DataModels;
 using Telerik.WebSite.Data.CustomDataObjects;
 using System.Collections.Generic;
 using Configuration = Telerik.WebSite.DataContracts.Configuration;
+using LicenseType = Telerik.WebSite.Data.LicenseType;
 
 namespace Telerik.CommonInstaller.DataAccess
 {
