@@ -28,6 +28,7 @@
 //   POST tracking/v1/events, metrics/v1/events, metrics/v1/events/errors
 //                                            gzip or plain JSON, decompressed and recorded
 //   GET  config/{name}                       the catalogue's config/{name} (no token)
+//   GET  amazonDotTest.gif                   the storage probe of storage_test_endpoint: 200, empty (no token)
 //   GET  files/{hash}/{name}?ticket=..       the file for a ticket that the link route or the SOAP
 //                                            service issued (or a "ticket" cookie); HEAD and one byte
 //                                            range (Range: bytes=a-b, a-, -n) give 206 / 416.

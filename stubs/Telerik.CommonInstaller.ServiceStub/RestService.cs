@@ -102,6 +102,11 @@ namespace Telerik.CommonInstaller.ServiceStub
             {
                 this.SendFile(context, path[1]);
             }
+            else if (route == "amazonDotTest.gif")
+            {
+                // The storage probe (storage_test_endpoint): any answer means reachable.
+                SendBytes(context, 200, new byte[0]);
+            }
             else if (route == "runtime/v1/public")
             {
                 this.SendPublicReleases(context);

@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.IO;
 using System.Net;
 
@@ -9,7 +10,9 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers
     /// </summary>
     internal class AmazonConnectionTestHelper
     {
-        private static readonly string amazonTestUrl = "http://storage-test.example/amazonDotTest.gif";
+        // The probe address is the storage_test_endpoint setting of the embedded
+        // ProductVersionService.config.
+        private static readonly string amazonTestUrl = ((AppSettingsSection)ProductVersionServiceConfigReader.LoadConfiguration().GetSection("appSettings")).Settings["storage_test_endpoint"].Value;
         private bool canAccessAmazon;
         private bool canAccessAmazonInitialized;
 
