@@ -168,9 +168,10 @@ namespace Telerik.CommonInstaller.Detection
             switch (detectionInfo.RegistryType)
             {
                 case global::Telerik.CommonInstaller.DataModels.Detection.RegistryType.MSI:
+                case global::Telerik.CommonInstaller.DataModels.Detection.RegistryType.LocalMachine:
                     registryRoot = RegistryRoot.HKEY_LOCAL_MACHINE;
                     break;
-                case global::Telerik.CommonInstaller.DataModels.Detection.RegistryType.HKLM:
+                case global::Telerik.CommonInstaller.DataModels.Detection.RegistryType.CurrentUser:
                     registryRoot = RegistryRoot.HKEY_CURRENT_USER;
                     break;
                 // Any other RegistryType throws rather than falling back to a default root.

@@ -1,7 +1,8 @@
 namespace Telerik.CommonInstaller.Installation.Helpers
 {
     /// <summary>
-    /// Kinds of installer prompts the setup screens can show.
+    /// Kinds of installer prompts the setup screens can show. AutoExit and MsiInstallation are the
+    /// application layer's names for the restart and installer-busy prompts.
     /// </summary>
     public enum DialogType
     {
@@ -14,6 +15,8 @@ namespace Telerik.CommonInstaller.Installation.Helpers
         Warning,
         ShowDialog,
         RestartRequired,
-        InstallationInProgress
+        InstallationInProgress,
+        AutoExit = RestartRequired,
+        MsiInstallation = InstallationInProgress
     }
 }

@@ -1,7 +1,8 @@
 namespace Telerik.CommonInstaller.Installation.Helpers
 {
     /// <summary>
-    /// Button sets an installer message may ask for.
+    /// Button sets an installer message may ask for; Ok and OkCancel are other spellings of OK and
+    /// OKCancel.
     /// </summary>
     public enum InstallerMessageButtons
     {
@@ -10,6 +11,8 @@ namespace Telerik.CommonInstaller.Installation.Helpers
         AbortRetryIgnore,
         YesNoCancel,
         YesNo,
-        RetryCancel
+        RetryCancel,
+        Ok = OK,
+        OkCancel = OKCancel
     }
 }

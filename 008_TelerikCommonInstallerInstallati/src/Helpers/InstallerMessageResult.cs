@@ -1,7 +1,7 @@
 namespace Telerik.CommonInstaller.Installation.Helpers
 {
     /// <summary>
-    /// Answers returned for an installer message.
+    /// Answers returned for an installer message; closing the dialog (Close) answers Cancel.
     /// </summary>
     public enum InstallerMessageResult
     {
@@ -13,6 +13,7 @@ namespace Telerik.CommonInstaller.Installation.Helpers
         Retry,
         Ignore,
         Yes,
-        No
+        No,
+        Close = Cancel
     }
 }

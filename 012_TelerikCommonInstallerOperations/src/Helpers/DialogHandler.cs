@@ -4,8 +4,6 @@ using Telerik.CommonInstaller.Installation.Helpers;
 
 namespace Telerik.CommonInstaller.Operations.Helpers
 {
-    public delegate InstallerMessageResult HandleInstallerDialogDelegate(string message, DialogType dialogType, InstallerMessageButtons buttons);
-
     /// <summary>
     /// Adapts a caller-supplied delegate to the DialogHandlerBase that the installers expect, so UI
     /// code can answer installer prompts without subclassing.

@@ -17,6 +17,11 @@ namespace Telerik.CommonInstaller.Operations.MeasuredOperations
             this.MarkEnd = markEnd;
         }
 
+        public MeasuredMsiInstallationOperationStartInfo(MsiInstallationOperationStartInfo startInfo, IOperationMeasurement measurement)
+            : this(startInfo, measurement.MarkStart, measurement.MarkEnd)
+        {
+        }
+
         public Action MarkStart { get; private set; }
 
         public Action MarkEnd { get; private set; }

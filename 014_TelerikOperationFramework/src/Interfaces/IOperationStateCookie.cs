@@ -5,6 +5,7 @@ namespace Telerik.OperationFramework.Interfaces
 {
     /// <summary>
     /// Pending and Suspended come before Running; Completed, Cancelled and Failed are end states.
+    /// The other names are the application layer's spellings of the same states.
     /// </summary>
     public enum OperationState
     {
@@ -13,7 +14,13 @@ namespace Telerik.OperationFramework.Interfaces
         Running,
         Completed,
         Cancelled,
-        Failed
+        Failed,
+        Idle = Pending,
+        Created = Pending,
+        FinishedSuccessfully = Completed,
+        FinishedFailed = Failed,
+        Stopped = Cancelled,
+        Blocked = Cancelled
     }
 
     /// <summary>

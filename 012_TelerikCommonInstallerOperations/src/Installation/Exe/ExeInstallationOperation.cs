@@ -96,7 +96,7 @@ namespace Telerik.CommonInstaller.Operations.Installation.Exe
                 return;
             }
 
-            if (result.Type == ExeInstallerResult.ResultType.SuccessRestartRequired)
+            if (result.Type == ExeInstallerResult.ResultType.RestartRequired)
             {
                 OnProgressChanged(new DeterminateOperationProgress("Installation finished.", 100));
 
@@ -104,7 +104,7 @@ namespace Telerik.CommonInstaller.Operations.Installation.Exe
                 // operation completes only after the user dismisses it.
                 startInfo.DialogHandler.OnDialogRequest(
                     string.Format(RestartRequiredFormatString, startInfo.OperationTitle),
-                    DialogType.Information,
+                    DialogType.RestartRequired,
                     InstallerMessageButtons.OK);
 
                 OnCompleted();

@@ -4,6 +4,7 @@ using Telerik.CommonInstaller.Installation.Helpers;
 using Telerik.CommonInstaller.Installation.Msi;
 using Telerik.OperationFramework.Operation;
 using Telerik.OperationFramework.ResourceOperation;
+using ProgressChangedEventArgs = Telerik.CommonInstaller.Installation.Helpers.ProgressChangedEventArgs;
 
 namespace Telerik.CommonInstaller.Operations.Installation.Msi
 {
@@ -66,13 +67,13 @@ namespace Telerik.CommonInstaller.Operations.Installation.Msi
             // Unsubscribing right after the run stops late events from reporting progress once the
             // result is known.
             msiInstaller.ProgressChanged -= MsiInstaller_ProgressChanged;
-            if (operationResult.ResultType == MsiOperationResultType.Cancel)
+            if (operationResult.ResultType == MsiOperationResultType.Canceled)
             {
                 OnCancelled();
                 return;
             }
 
-            if (operationResult.ResultType == MsiOperationResultType.Failed)
+            if (operationResult.ResultType == MsiOperationResultType.FatalError)
             {
                 // No details text is passed, only the log path, so the log is the user's source
                 // for the cause.
