@@ -41,6 +41,7 @@ namespace Telerik.CommonInstaller.Operations.Download
                 }
                 catch (Exception ex) when (ex is WebException || ex is IOException)
                 {
+                    CloseResponse(ex);
                     this.DownloadRanges(((ICdnMirrorInfo)mirror).UnsecureAddress);
                 }
 

@@ -106,6 +106,18 @@ namespace Telerik.CommonInstaller.Operations.Download
             }
         }
 
+        /// <summary>
+        /// An error response holds its connection until it is closed.
+        /// </summary>
+        protected static void CloseResponse(Exception ex)
+        {
+            var webException = ex as WebException;
+            if (webException != null && webException.Response != null)
+            {
+                webException.Response.Close();
+            }
+        }
+
         private void Download()
         {
             try
@@ -151,6 +163,7 @@ namespace Telerik.CommonInstaller.Operations.Download
                 }
                 catch (Exception ex) when (ex is WebException || ex is IOException)
                 {
+                    CloseResponse(ex);
                     mirror.SetHasBadConnection();
                     error = string.Format("Downloading {0} failed: {1}", mirror, ex.Message);
                     lastException = ex;
