@@ -28,6 +28,7 @@ using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
 using Telerik.OperationFramework.Operation;
 using Telerik.WebSite.DataContracts;
+using LicenseType = Telerik.CommonInstaller.DataModels.LicenseType;
 
 namespace Telerik.CommonInstaller.Application
 {
@@ -77,6 +78,7 @@ namespace Telerik.CommonInstaller.Application
             this.operationManager = new OperationManager();
             this.installationStateDetector = new InstallationStateDetector();
             this.DialogHandler = new DialogHandler();
+            DownloadOperationStartInfo.DownloadLog = new MeasuredDownloadLog();
         }
 
         #endregion // Constructors

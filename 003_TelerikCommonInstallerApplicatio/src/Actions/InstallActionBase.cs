@@ -260,7 +260,7 @@ namespace Telerik.CommonInstaller.Application.Actions
             foreach (var op in this.SequenceCookie.OperationCookies)
             {
                 // Only operations tagged as trackable are exposed for progress tracking.
-                if (op.Tag != null && op.Tag is OperationMetadata.TrackableOperationTag)
+                if (op.Tag != null && op.Tag is Helpers.OperationMetadata.TrackableOperationTag)
                     trackableOperations.Add(OperationWrapFactory.CreateOperationWrap(op, this.SequenceCookie, this.Product));
             }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Telerik.CommonInstaller.DataModels.Interfaces;
 using Telerik.CommonInstaller.Detection;
 
@@ -23,6 +25,16 @@ namespace Telerik.CommonInstaller.Application.Helpers
             }
 
             return InstallationState.NotInstalled;
+        }
+
+        /// <summary>
+        /// The packages with no blocking issues: no incompatible software installed, no required
+        /// software missing and no blocked critical prerequisite missing.
+        /// </summary>
+        public static IList<IInstallPackage> GetNonBlockedPackages(this IInstallInfo installInfo)
+        {
+            var blockingIssuesChecker = new PackageBlockingIssuesChecker(new PrerequisitesHelper());
+            return installInfo.InstallPackages.Where(p => !blockingIssuesChecker.GetPackageBlockingIssues(p).Any()).ToList();
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.IO;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.DataModels.Interfaces;
-using Telerik.CommonInstaller.Installation.Extensions;
 using Telerik.CommonInstaller.SystemWrappers.FileSystem;
 using Telerik.CommonInstaller.SystemWrappers.Registry;
 using Telerik.CommonInstaller.SystemWrappers.Registry.Interfaces;

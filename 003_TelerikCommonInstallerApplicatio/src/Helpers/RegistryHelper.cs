@@ -122,5 +122,27 @@ namespace Telerik.CommonInstaller.Application.Helpers
             results.AddRange(RegistryHelper.GetValueNamesInHive(keyPath, RegistryHelper.KEY_READ | RegistryHelper.KEY_WOW64_32KEY));
             return results.Distinct().ToArray();
         }
+
+        /// <summary>
+        /// The hive a registry detection reads; MSI products are registered under the local machine.
+        /// </summary>
+        public static SystemWrappers.Registry.RegistryRoot ConvertToRegistryRoot(DataModels.Detection.RegistryType registryType)
+        {
+            switch (registryType)
+            {
+                case DataModels.Detection.RegistryType.CurrentUser:
+                    return SystemWrappers.Registry.RegistryRoot.CurrentUser;
+                case DataModels.Detection.RegistryType.LocalMachine:
+                case DataModels.Detection.RegistryType.MSI:
+                    return SystemWrappers.Registry.RegistryRoot.LocalMachine;
+                default:
+                    throw new ArgumentOutOfRangeException("registryType");
+            }
+        }
+
+        public static SystemWrappers.Registry.RegistryPlatform ConvertToRegistryPlatform(DataModels.Detection.RegistryPlatform registryPlatform)
+        {
+            return registryPlatform == DataModels.Detection.RegistryPlatform.X64 ? SystemWrappers.Registry.RegistryPlatform.x64 : SystemWrappers.Registry.RegistryPlatform.x86;
+        }
     }
 }

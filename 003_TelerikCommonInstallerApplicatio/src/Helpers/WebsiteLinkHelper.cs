@@ -1,5 +1,3 @@
-using Telerik.CommonInstaller.Detection.ProductIdDetection;
-
 namespace Telerik.CommonInstaller.Application.Helpers
 {
     public static class WebsiteLinkHelper

@@ -18,7 +18,7 @@ namespace Telerik.CommonInstaller.Application.Metrics
         private readonly string specificFlow;
 
         public MetricsServiceBase(IMetricsSettings settings, ITrackingConstantsBase trackingConstants, ICheckIsMetricsServiceActive metricsServiceActiveChecker)
-            : this(EqatecMetricsService.Create(settings.AppKey), settings, trackingConstants, metricsServiceActiveChecker, new HandledErrorMetricsReporter())
+            : this(Eqatec.EqatecMetricsService.Create(settings.AppKey), settings, trackingConstants, metricsServiceActiveChecker, new HandledErrorMetricsReporter())
         {
         }
 

@@ -9,6 +9,7 @@ using Telerik.CommonInstaller.DataModels.Interfaces;
 using Telerik.WebSite.DataContracts;
 using Telerik.WebSite.DataContracts.InstallerCollection;
 using Telerik.StandaloneUtils;
+using InstallerInfo = Telerik.WebSite.DataContracts.InstallerInfo;
 using LicenseType = Telerik.CommonInstaller.Application.DataModel.LicenseType;
 
 namespace Telerik.CommonInstaller.Application.Services

@@ -3,7 +3,6 @@ namespace Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector
     using System;
     using Telerik.CommonInstaller.DataModels;
     using Telerik.CommonInstaller.DataModels.Interfaces;
-    using Telerik.CommonInstaller.DataModels.PackageConfiguration;
 
     public static class MsiInstallerInfoExtensions
     {
