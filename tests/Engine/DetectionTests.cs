@@ -17,13 +17,14 @@ namespace Telerik.CommonInstaller.Tests.Engine
     public class DetectionTests : IDisposable
     {
         private readonly TempInstallerTable table = new TempInstallerTable();
-        private readonly string registryKey = @"Software\EngineTests\" + Guid.NewGuid().ToString("N");
+        private readonly string registryKey = @"Software\EngineTests-" + Guid.NewGuid().ToString("N");
         private readonly InstallationDetectorHelper detector = new InstallationDetectorHelper();
         private readonly Guid productCode = Guid.NewGuid();
         private readonly Guid upgradeCode = Guid.NewGuid();
 
         public DetectionTests()
         {
+            Installer.EnableLog(InstallLogModes.None, null, false, false);
             Installer.InstallProduct(this.table.WritePackage("product.msi", this.productCode, this.upgradeCode, "1.2.3"), "ADDLOCAL=Core");
             using (var key = Registry.CurrentUser.CreateSubKey(this.registryKey))
             {
