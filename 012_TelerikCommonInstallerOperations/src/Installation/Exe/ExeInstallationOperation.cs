@@ -122,6 +122,7 @@ namespace Telerik.CommonInstaller.Operations.Installation.Exe
                     FatalErrorDescription,
                     startInfo + Environment.NewLine + "Exit code: " + result.ExitCode,
                     result.OperationLogPath));
+                return;
             }
 
             OnFailed(new ErrorDetails(FatalErrorDescription, startInfo + Environment.NewLine + "Exit code: " + result.ExitCode));
