@@ -131,13 +131,12 @@ namespace Telerik.CommonInstaller.Application
                     var setupFields = fieldRepository.GetInstallFields(installer);
 
                     var state = installationStateDetector.GetInstallationState(msiPackages[i].Installer);
-                    // A package is dropped when it is uninstalled and no arbiter sets
-                    // ShouldInstall to false, when it is installed and no arbiter sets
-                    // ShouldModify to false, or when any arbiter sets ShouldRemove. In any other
-                    // state it is dropped only for removal.
-                    if (state != InstallationState.Uninstalled || setupFields.Where(f => f is IInstallationArbiter).Any(f => !((IInstallationArbiter)f).ShouldInstall))
+                    // A package is kept when it is uninstalled and no arbiter sets ShouldInstall
+                    // to false, or when it is installed and some arbiter sets ShouldModify; one
+                    // that any arbiter sets to ShouldRemove is dropped, as it is removed instead.
+                    if (state != InstallationState.Uninstalled || !setupFields.Where(f => f is IInstallationArbiter).Any(f => !((IInstallationArbiter)f).ShouldInstall))
                     {
-                        if (state != InstallationState.Installed || setupFields.Where(f => f is IInstallationArbiter).Any(f => !((IInstallationArbiter)f).ShouldModify))
+                        if (state != InstallationState.Installed || setupFields.Where(f => f is IInstallationArbiter).Any(f => ((IInstallationArbiter)f).ShouldModify))
                         {
                             if (!setupFields.Where(f => f is IInstallationArbiter).Any(f => ((IInstallationArbiter)f).ShouldRemove))
                             {

@@ -91,7 +91,7 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
 		public static DataModel.LicenseType GetApplicationLayerLicenseType(this string licenseType)
 		{
-			return ParseEnum<DataModel.LicenseType>(licenseType);
+			return ParseEnum<DataModelLicenseTypeEnum>(licenseType).GetApplicationLayerLicenseType();
 		}
 
 		/// <summary>
