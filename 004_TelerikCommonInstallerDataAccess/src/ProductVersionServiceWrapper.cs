@@ -810,7 +810,9 @@ namespace Telerik.CommonInstaller.DataAccess
         private void LogServiceCallRetryAsync(int retryCount, Exception e)
         {
             var serviceCallRetryPayload = PayloadFactory.GetServiceCallRetryPayload(retryCount, e);
-            Instance.ReportMetricsAsync("ServiceCallRetry", serviceCallRetryPayload);
+            Guid sessionId = Instance.sessionId;
+            // Sent once, outside RetryHandler, whose retries of this report would report themselves.
+            Instance.ExecuteAsync(() => Instance.DownloadsService.ReportMetrics("ServiceCallRetry", serviceCallRetryPayload, sessionId));
         }
 	}
 }
