@@ -74,18 +74,14 @@ namespace Telerik.CommonInstaller.ServiceStub
         public const int DefaultPort = 8733;
 
         private readonly ServiceState state;
-        private readonly ServiceHost serviceHost;
         private readonly RestService restService;
+        private ServiceHost serviceHost;
 
         public StubServer(string catalogueFolder, string recordsFolder, int port)
         {
             this.BaseAddress = new Uri("http://127.0.0.1:" + port + "/");
             this.state = new ServiceState(Catalogue.Load(catalogueFolder), recordsFolder, this.BaseAddress);
             this.restService = new RestService(this.state);
-
-            var binding = new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact, MaxReceivedMessageSize = 4194304, MaxBufferSize = 4194304 };
-            this.serviceHost = new ServiceHost(new ProductVersionService(this.state), new Uri(this.BaseAddress, "ProductVersionService.svc"));
-            this.serviceHost.AddServiceEndpoint(typeof(IProductVersionService), binding, string.Empty);
         }
 
         public Uri BaseAddress { get; private set; }
@@ -123,16 +119,27 @@ namespace Telerik.CommonInstaller.ServiceStub
             Thread.Sleep(Timeout.Infinite);
         }
 
+        /// <summary>
+        /// Starts listening; after Stop it starts again with the same users and tokens.
+        /// </summary>
         public void Start()
         {
+            var binding = new BasicHttpBinding { HostNameComparisonMode = HostNameComparisonMode.Exact, MaxReceivedMessageSize = 4194304, MaxBufferSize = 4194304 };
+            this.serviceHost = new ServiceHost(new ProductVersionService(this.state), new Uri(this.BaseAddress, "ProductVersionService.svc"));
+            this.serviceHost.AddServiceEndpoint(typeof(IProductVersionService), binding, string.Empty);
             this.serviceHost.Open();
             this.restService.Start();
         }
 
-        public void Dispose()
+        public void Stop()
         {
             this.restService.Stop();
             this.serviceHost.Abort();
+        }
+
+        public void Dispose()
+        {
+            this.Stop();
         }
     }
 }

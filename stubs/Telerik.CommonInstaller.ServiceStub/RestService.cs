@@ -42,7 +42,7 @@ namespace Telerik.CommonInstaller.ServiceStub
 
         public void Stop()
         {
-            this.listener.Close();
+            this.listener.Stop();
         }
 
         private void Listen()
