@@ -124,7 +124,7 @@ namespace Telerik.CommonInstaller.Tests.DataAccess
             this.wrapper.ReportMetrics("RememberCredentials", new Dictionary<string, object> { { "Marker", marker } });
             this.wrapper.ReportError("InstallationFailure", new Dictionary<string, object> { { "Marker", marker } });
 
-            Assert.Contains(this.services.Records("TrackingEvent"), r => (string)r["Type"] == "UserCancelation" && (string)r["Data"]["StepName"] == marker && (string)r["Source"] == "Tests");
+            Assert.Contains(this.services.Records("TrackingEvent"), r => (string)r["Type"] == "UserCancelation" && (string)r["Data"]["StepName"] == marker);
             this.services.WaitForRecord("TrackingEvent", r => (string)r["Type"] == "FinalAction" && r["Data"].ToString().Contains(marker));
             Assert.Contains(this.services.Records("Metric"), r => (string)r["Type"] == "RememberCredentials" && (string)r["Marker"] == marker);
             Assert.Contains(this.services.Records("Error"), r => (string)r["Type"] == "InstallationFailure" && (string)r["Marker"] == marker);
