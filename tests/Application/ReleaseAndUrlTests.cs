@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.DataModels;
@@ -37,12 +36,11 @@ namespace Telerik.CommonInstaller.Tests.Application
                 new InstallFinishedUrlBuilder.ProductVersion { ProductCode = "TOOLS", Version = "1.0", License = LicenseType.Free },
                 new InstallFinishedUrlBuilder.ProductVersion { ProductCode = "REP", Version = "18.2", License = LicenseType.Purchase }
             };
-            var source = ConfigurationManager.AppSettings["ThankYouPagesSource"];
 
             var url = InstallFinishedUrlBuilder.BuildUrl("https://127.0.0.1/thank-you", products, 42);
             var withoutClient = InstallFinishedUrlBuilder.BuildUrl("https://127.0.0.1/thank-you", products, null);
 
-            Assert.Equal("https://127.0.0.1/thank-you?p=" + Uri.EscapeDataString("code=UI^.,TOOLS^.,REP&version=2024.1^.,1.0^.,18.2&lt=1^.,3^.,2&cfg=" + source + "&a=42"), url);
+            Assert.Equal("https://127.0.0.1/thank-you?p=" + Uri.EscapeDataString("code=UI^.,TOOLS^.,REP&version=2024.1^.,1.0^.,18.2&lt=1^.,3^.,2&cfg=tests&a=42"), url);
             Assert.Equal(url.Substring(0, url.Length - Uri.EscapeDataString("&a=42").Length), withoutClient);
             Assert.Throws<ArgumentException>(() => InstallFinishedUrlBuilder.BuildUrl(string.Empty, products, 42));
         }
