@@ -38,6 +38,23 @@ namespace Telerik.CommonInstaller.InstallerUIBase
     private readonly CommunicationExceptionHandler communicationExceptionHandler;
     private readonly SettingsRepository settingsRepository;
 
+    /// <summary>
+    /// The services are initialised first: SessionService reads the wrapper when it is first
+    /// touched. The handlers attached here are detached in OnExit.
+    /// </summary>
+    protected ApplicationBase()
+    {
+      ProductVersionServiceWrapper.InitializeService(this.ApplicationName);
+      ConfigurationInfoService.InitializeService(this.CreateConfigurationFileLocator(), ProductVersionServiceWrapper.Instance.ReportMetricsAsync);
+
+      this.concurrencyMutex = new Mutex(false, MutexName);
+      this.settingsRepository = this.CreateSettingsRepository();
+      this.communicationExceptionHandler = CommunicationExceptionHandler.CreateDefault();
+      this.communicationExceptionHandler.WebExceptionOccurred += this.CommunicationExceptionHandler_WebExceptionOccurred;
+      this.DispatcherUnhandledException += this.Application_DispatcherUnhandledException;
+      MessageService.Instance.MessageRequested += this.OnMessageRequested;
+    }
+
     public event EventHandler MainWindowReady;
 
     // Occurs when an error occurs during startup.
@@ -107,6 +124,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
       // Handlers are detached before the session ends so no late error or message can open a
       // dialog while the application is exiting.
       this.communicationExceptionHandler.WebExceptionOccurred -= this.CommunicationExceptionHandler_WebExceptionOccurred;
+      this.communicationExceptionHandler.Dispose();
       this.DispatcherUnhandledException -= this.Application_DispatcherUnhandledException;
 
       MessageService.Instance.MessageRequested -= this.OnMessageRequested;
@@ -119,7 +137,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
 
       // Every exit path that reaches OnExit ends the session as Successful, including exits after
       // an error dialog whose SafeEndSession already ended it.
-      AppSessionService.Instance.EndSession(SessionEndReasonType.Successful, false);
+      AppSessionService.Instance.EndSession(SessionEndReasonType.Success, false);
 
       base.OnExit(e);
     }
@@ -166,14 +184,14 @@ namespace Telerik.CommonInstaller.InstallerUIBase
         }
         else
         {
-          this.MainWindow = (Window)this.CreateInstallerDialog("Another Instance Running", "Only one instance of the Telerik Installer can be used at a time.", new List<DialogOption>() { DialogOption.Ok });
+          this.MainWindow = (Window)this.CreateInstallerDialog("Another Instance Running", "Only one instance of the Telerik Installer can be used at a time.", new List<DialogOption>() { DialogOption.OK });
           return;
         }
       }
 
       if (!AdminPrivilegesChecker.CheckUserHasAdminPrivileges())
       {
-        this.MainWindow = (Window)this.CreateInstallerDialog("Privileges Required", string.Format(@"Running the {0} requires the user to have administrative privileges.", this.TelerikInstallerProductName), new List<DialogOption>() { DialogOption.Ok });
+        this.MainWindow = (Window)this.CreateInstallerDialog("Privileges Required", string.Format(@"Running the {0} requires the user to have administrative privileges.", this.TelerikInstallerProductName), new List<DialogOption>() { DialogOption.OK });
         return;
       }
 
@@ -295,7 +313,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
         ProductVersionServiceWrapper.Instance.ReportError(metricsType, errorPayload);
       };
 
-      AsyncCallback callback = this.GetSafeEndSessionCallback(SessionEndReasonType.UnhandledError);
+      AsyncCallback callback = this.GetSafeEndSessionCallback(SessionEndReasonType.Failed);
       reporting.BeginInvoke(callback, null);
     }
 
@@ -305,7 +323,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
 
       Action reporting = () => handledErrorReporter.Report(e, errorCategory);
 
-      AsyncCallback callback = this.GetSafeEndSessionCallback(SessionEndReasonType.HandledError);
+      AsyncCallback callback = this.GetSafeEndSessionCallback(SessionEndReasonType.Failed);
       reporting.BeginInvoke(callback, null);
     }
 
@@ -361,7 +379,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
 
     private void OnMessageRequested(object sender, MessageRequestedEventArgs e)
     {
-      var dialog = this.CreateInstallerDialog(e.Title, e.Message, new List<DialogOption>() { DialogOption.Ok });
+      var dialog = this.CreateInstallerDialog(e.Title, e.Message, new List<DialogOption>() { DialogOption.OK });
       this.InitializeWindow(dialog);
       dialog.ShowDialog();
     }

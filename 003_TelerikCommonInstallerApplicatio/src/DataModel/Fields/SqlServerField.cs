@@ -19,6 +19,8 @@ namespace Telerik.CommonInstaller.Application.DataModel.Fields
 
         public string ValidationErrorMessage { get; set; }
 
+        public bool IgnoreValidationError { get; set; }
+
         public override string GetArguments()
         {
             var fieldInfo = (SqlServerInputFieldInfo)this.FieldInfo;

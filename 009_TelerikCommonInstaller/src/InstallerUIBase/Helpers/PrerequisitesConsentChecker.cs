@@ -29,10 +29,10 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
             // With nothing to ask about, no dialog is shown and the check passes.
             if (prerequisites.Count() > 0)
             {
-                var result = dialogService.ShowDialog("Missing Prerequisites", GetString(products, prerequisites), new[] { DialogOption.YES, DialogOption.NO });
+                var result = dialogService.ShowDialog("Missing Prerequisites", GetString(products, prerequisites), new[] { DialogOption.Yes, DialogOption.No });
 
                 // Any answer other than Yes, including closing the dialog, counts as refusal.
-                if (result != DialogOption.YES)
+                if (result != DialogOption.Yes)
                 {
                     return false;
                 }

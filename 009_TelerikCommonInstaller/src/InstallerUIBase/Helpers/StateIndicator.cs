@@ -1,13 +1,15 @@
 namespace Telerik.CommonInstaller.InstallerUIBase.Helpers
 {
     /// <summary>
-    /// Full, partial, none or blocked state shown for an item.
+    /// Full, partial, none or blocked state shown for a product; warning or positive for a feature.
     /// </summary>
     public enum StateIndicator
     {
         Full,
         Partial,
         None,
-        Blocked
+        Blocked,
+        Warning,
+        Positive
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 
 namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels

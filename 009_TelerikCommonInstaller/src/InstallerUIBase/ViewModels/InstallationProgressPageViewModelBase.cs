@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.ProgressTracking;
@@ -512,7 +512,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
 
         protected virtual void OnCancel()
         {
-            EndSession(SessionEndReasonType.UserCancel);
+            EndSession(SessionEndReasonType.Canceled);
         }
 
         /// <summary>
@@ -582,7 +582,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
                 throw new InvalidOperationException();
             }
 
-            return InstallationSummary.ActionSummaries.Any(s => s.FinishState == FinishState.Canceled);
+            return InstallationSummary.ActionSummaries.Any(s => s.FinishState == FinishState.Cancelled);
         }
 
         private void InstallationService_DialogRequested(object sender, DialogRequestedEventArgs e)
@@ -795,15 +795,15 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
             // when other actions were cancelled.
             if (CheckForFailedActions())
             {
-                EndSession(SessionEndReasonType.Error);
+                EndSession(SessionEndReasonType.Failed);
             }
             else if (CheckForCanceledActions())
             {
-                EndSession(SessionEndReasonType.UserCancel);
+                EndSession(SessionEndReasonType.Canceled);
             }
             else
             {
-                EndSession(SessionEndReasonType.Complete);
+                EndSession(SessionEndReasonType.Success);
             }
 
             // Unsubscribes before navigating so that no further tracker or service events reach

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows;
 using System.Windows.Input;
 using Telerik.CommonInstaller.Application;

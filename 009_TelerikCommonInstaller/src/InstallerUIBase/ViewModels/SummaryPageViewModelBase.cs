@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
@@ -65,11 +65,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
                     // it as the command was created.
                     this.previewErrorReportCommand.CanExecute = true;
                     break;
-                case FinishState.Canceled:
+                case FinishState.Cancelled:
                     this.SummaryTitle = CanceledInstallationTitle;
                     this.IsSendErrorCheckBoxVisible = false;
                     break;
-                case FinishState.Succeeded:
+                case FinishState.Success:
                     this.SummaryTitle = SuccessfulInstallationTitle;
                     this.SummaryText = SuccessfulInstallationText;
                     this.IsSendErrorCheckBoxVisible = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Telerik.CommonInstaller.Application.ErrorReports;
 using Telerik.CommonInstaller.Application.ErrorReports.Application;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
@@ -146,7 +147,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels
 
                     // The session is ended only if sending succeeded, since an exception skips
                     // this line.
-                    SessionService.Instance.EndSession(SessionEndReasonType.WithErrors);
+                    SessionService.Instance.EndSession(SessionEndReasonType.Failed);
                 }
                 catch
                 {

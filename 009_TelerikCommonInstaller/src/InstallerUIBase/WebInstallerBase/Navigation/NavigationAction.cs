@@ -6,12 +6,15 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.Navigation
     public enum NavigationAction
     {
         Back,
+        Next,
         Preview,
         Customization,
         Option,
         Authenticate,
+        SkipAuthentication,
         Install,
         InstallationFinished,
+        Finish,
         ErrorDetails
     }
 }

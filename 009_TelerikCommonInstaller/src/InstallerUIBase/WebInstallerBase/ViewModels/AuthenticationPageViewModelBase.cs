@@ -288,10 +288,10 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
                 // error shown.
                 switch (loginResult)
                 {
-                    case AuthenticationResult.AuthenticatedSuccessfully:
+                    case AuthenticationResult.Success:
                         this.OnLoginSuccessful();
                         break;
-                    case AuthenticationResult.UserNotFound:
+                    case AuthenticationResult.Failure:
                         this.LoginForm.Error = "The email or password you entered is incorrect";
                         this.SetBusyState(false);
                         break;

@@ -10,7 +10,6 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
     using Telerik.CommonInstaller.Application.DataModel;
     using Telerik.CommonInstaller.Application.Estimation;
     using Telerik.CommonInstaller.Application.Estimation.DiskCost;
-    using Telerik.CommonInstaller.Application.Http;
     using Telerik.CommonInstaller.Application.Services;
     using Telerik.CommonInstaller.DataAccess.Events;
     using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;

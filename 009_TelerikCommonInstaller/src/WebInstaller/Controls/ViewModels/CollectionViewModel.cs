@@ -156,8 +156,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         {
             foreach (ProductViewModel product in Products)
             {
-                if (product.Product.ProductInstallationState == ProductInstallationState.Installed ||
-                    product.Product.ProductInstallationState == ProductInstallationState.InstalledAsSibling)
+                if (product.Product.ProductInstallationState == ProductInstallationState.FullyInstalled ||
+                    product.Product.ProductInstallationState == ProductInstallationState.PartiallyInstalled)
                 {
                     yield return product;
                 }
@@ -177,7 +177,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         /// </summary>
         protected virtual InstallActionBase GetAction(ProductViewModel productViewModel)
         {
-            if (productViewModel.Product.ProductInstallationState == ProductInstallationState.InstalledAsSibling)
+            if (productViewModel.Product.ProductInstallationState == ProductInstallationState.PartiallyInstalled)
             {
                 return new ModifyAction(productViewModel.Product);
             }

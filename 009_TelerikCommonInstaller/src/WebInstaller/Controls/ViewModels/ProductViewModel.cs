@@ -100,7 +100,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
             {
                 bool shouldInstall = this.IsChecked &&
                                      !this.HasInstallationBlockingIssues && 
-                                     Product.ProductInstallationState != ProductInstallationState.Installed && 
+                                     Product.ProductInstallationState != ProductInstallationState.FullyInstalled && 
                                      !this.Product.IsNewerInstalled && 
                                      !(Product.IsIdenticalInstalled && Product.ProductInstallationState == ProductInstallationState.NotInstalled);
 
@@ -146,15 +146,15 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         /// </summary>
         public ProductSelection GetProductSelection()
         {
-            ProductStatusAction productStatusAction = ProductStatusAction.None;
+            ProductStatusAction productStatusAction = ProductStatusAction.NotInstall;
 
             if (this.HasInstallationBlockingIssues)
             {
-                productStatusAction = ProductStatusAction.Error;
+                productStatusAction = ProductStatusAction.UnableToInstall;
             }
             else if (StateIndicator == StateIndicator.None)
             {
-                productStatusAction = ProductStatusAction.UserWithheld;
+                productStatusAction = ProductStatusAction.NotInstall;
             }
             else
             {
@@ -162,11 +162,11 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
                 {
                     if (StateIndicator == StateIndicator.Partial)
                     {
-                        productStatusAction = ProductStatusAction.Modified;
+                        productStatusAction = ProductStatusAction.Modify;
                     }
                     else
                     {
-                        productStatusAction = ProductStatusAction.Installed;
+                        productStatusAction = ProductStatusAction.Install;
                     }    
                 }
             }
@@ -210,8 +210,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
             // installed as a sibling, and Installed alone is always Full.
             if (product.IsNewerInstalled || 
                 (product.IsIdenticalInstalled && 
-                 product.ProductInstallationState != ProductInstallationState.InstalledAsSibling || 
-                 product.ProductInstallationState == ProductInstallationState.Installed))
+                 product.ProductInstallationState != ProductInstallationState.PartiallyInstalled || 
+                 product.ProductInstallationState == ProductInstallationState.FullyInstalled))
             {
                 return StateIndicator.Full;
             }
@@ -221,7 +221,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
                 return StateIndicator.Blocked;
             }
 
-            if (product.ProductInstallationState == ProductInstallationState.InstalledAsSibling)
+            if (product.ProductInstallationState == ProductInstallationState.PartiallyInstalled)
             {
                 return StateIndicator.Partial;
             }
