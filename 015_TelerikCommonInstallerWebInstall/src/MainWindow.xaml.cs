@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application;
 using Telerik.CommonInstaller.Application.DataModel.Fields;
 using Telerik.CommonInstaller.Application.Estimation;

@@ -116,12 +116,14 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
                         GetViewModelAndNavigateToSubsequentPageAsync<ProductsSelectionPage, WebInstallerProductSelectionViewModel>(pageViewModel);
                     }
                     break;
+                case NavigationAction.Option:
                 case NavigationAction.Next:
                     GetViewModelAndNavigateToSubsequentPageAsync<ProductsOptionPage, ProductsOptionsPageViewModel>(pageViewModel);
                     break;
                 case NavigationAction.Authenticate:
                     GetViewModelAndNavigateToSubsequentPageAsync<AuthenticationPage, WebInstallerAuthenticationPageViewModel>(pageViewModel);
                     break;
+                case NavigationAction.Install:
                 case NavigationAction.SkipAuthentication:
                     GetViewModelAndNavigateToSubsequentPageAsync<InstallationProgressPage, InstallationProgressPageViewModel>(pageViewModel);
                     break;
@@ -225,9 +227,9 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
                 SummaryPageViewModel summarySummarypageViewModel = (SummaryPageViewModel) CurrentPageViewModel;
                 switch (summarySummarypageViewModel.OverallFinishedState)
                 {
-                    case FinishState.Failure:
+                    case FinishState.Failed:
                         return "Failure";
-                    case FinishState.Cancel:
+                    case FinishState.Cancelled:
                         return "Cancel";
                     case FinishState.Success:
                         return "Success";

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.Services;
-using Telerik.CommonInstaller.Application.Trackers.ApplicationCancellation;
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataModels;
 using Telerik.CommonInstaller.InstallerUIBase.Banners;

@@ -5,7 +5,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
   using System.Configuration;
   using System.Linq;
 
-  using Microsoft.Practices.Unity;
+  using Unity;
 
   using Telerik.CommonInstaller.Application.Actions;
   using Telerik.CommonInstaller.Application.Actions.ProductActions;
@@ -209,7 +209,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
               this.productActions,
               installationService,
               bannerInfo,
-              new NavigationEventArgs(NavigationAction.Summary),
+              new NavigationEventArgs(NavigationAction.Finish),
               true);
 
         // The banners start rotating before the page is handed out, so they are already running
@@ -220,6 +220,14 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
       // Any view model type not handled above is not supported by this repository.
       throw new InvalidOperationException();
+    }
+
+    /// <summary>
+    /// No page of this installer takes an argument; the argument is ignored.
+    /// </summary>
+    public override T GetViewModel<T>(object argument)
+    {
+      return this.GetViewModel<T>();
     }
 
     /// <summary>
@@ -320,8 +328,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
       {
         viewModel = new ProductsOptionsPageViewModel(
             productActions,
-            new NavigationEventArgs(NavigationAction.GoPrevious),
-            new NavigationEventArgs(NavigationAction.InstallationProgress),
+            new NavigationEventArgs(NavigationAction.Back),
+            new NavigationEventArgs(NavigationAction.SkipAuthentication),
             InstallButtonText,
             optionsPageCustomizationText,
             productCollection.AdditionalInfo);
@@ -330,8 +338,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
       {
         viewModel = new ProductsOptionsPageViewModel(
             productActions,
-            new NavigationEventArgs(NavigationAction.GoPrevious),
-            new NavigationEventArgs(NavigationAction.Authentication),
+            new NavigationEventArgs(NavigationAction.Back),
+            new NavigationEventArgs(NavigationAction.Authenticate),
             NextButtonText,
             optionsPageCustomizationText,
             productCollection.AdditionalInfo);
@@ -426,7 +434,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
       // appear in the canceled summary.
       foreach (var selectedProduct in selectedProductsToBeInstalled)
       {
-        installationSummary.Add(new ActionSummary(selectedProduct, FinishState.Canceled, null, ActionSummary.ActionType.Installation));
+        installationSummary.Add(new ActionSummary(selectedProduct, FinishState.Cancelled, null, ActionSummary.ActionType.Install));
       }
 
       return installationSummary;

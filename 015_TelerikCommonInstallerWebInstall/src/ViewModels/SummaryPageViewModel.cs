@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.Actions.ProductActions;
@@ -10,7 +10,6 @@ using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
-using Telerik.CommonInstaller.Application.Trackers.ApplicationCancellation;
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataModels;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Telerik.CommonInstaller.Application.Actions;
-using Telerik.CommonInstaller.Application.Dialogs;
 using Telerik.CommonInstaller.Application.Estimation;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.Estimation.DiskCost;
@@ -144,7 +143,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         /// </summary>
         public override IList<InstallActionBase> GetPendingProductActions()
         {
-            ICollection<InstallActionBase> installActions = this.ProductsSelector.GetNotBlockedSelectedProductActions();
+            IEnumerable<InstallActionBase> installActions = this.ProductsSelector.GetNotBlockedSelectedProductActions();
 
             List<InstallActionBase> selectedInstallActions = installActions.ToList();
 
@@ -190,7 +189,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         protected override NavigationAction GetNextNavigationAction()
         {
-            return NavigationAction.AuthenticationPage;
+            return NavigationAction.Next;
         }
 
         /// <summary>

@@ -6,12 +6,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
     using Microsoft.Win32;
 
-    using Telerik.CommonInstaller.Application.Actions.Diagnostics;
-    using Telerik.CommonInstaller.Application.Constants;
-    using Telerik.CommonInstaller.Application.Factories.Interfaces;
     using Telerik.CommonInstaller.Application.Helpers;
     using Telerik.CommonInstaller.Application.Services;
-    using Telerik.CommonInstaller.Application.Services.Interfaces;
     using Telerik.CommonInstaller.DataAccess;
     using Telerik.CommonInstaller.DataAccess.Helpers;
     using Telerik.CommonInstaller.DataModels;
@@ -109,10 +105,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         public void SendErrorReportsIfReportsAreAvailable()
         {
-            // Reports are sent only from the summary page, only after an overall success, and only
-            // when that page asks for them. Otherwise the call does nothing.
+            // Reports are sent only from the summary page, only after a failure (the only state
+            // that gathers them), and only when that page asks for them. Otherwise the call does
+            // nothing.
             var summaryPage = this.navigationController.CurrentPageViewModel as SummaryPageViewModelBase;
-            if (summaryPage != null && summaryPage.OverallFinishedState == FinishState.Success && summaryPage.ShouldSendErrorReport)
+            if (summaryPage != null && summaryPage.OverallFinishedState == FinishState.Failed && summaryPage.ShouldSendErrorReport)
             {
                 this.SendErrorReports(summaryPage.ErrorReports);
             }

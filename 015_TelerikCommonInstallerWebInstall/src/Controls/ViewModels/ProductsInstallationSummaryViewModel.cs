@@ -24,9 +24,9 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         /// <param name="actionSummaries">The action summaries.</param>
         public ProductsInstallationSummaryViewModel(IEnumerable<ActionSummary> actionSummaries)
         {
-            this.InstalledCategoryViewModel = new FinishStateCategoryViewModel(FinishState.Successfull, actionSummaries);
+            this.InstalledCategoryViewModel = new FinishStateCategoryViewModel(FinishState.Success, actionSummaries);
             this.CancelledCategoryViewModel = new FinishStateCategoryViewModel(FinishState.Cancelled, actionSummaries);
-            this.FailedCategoryViewModel = new FinishStateCategoryViewModel(FinishState.Failure, actionSummaries);
+            this.FailedCategoryViewModel = new FinishStateCategoryViewModel(FinishState.Failed, actionSummaries);
 
             // Order here does not affect the columns; the list is used for the all-categories
             // check and for collapsing the other categories.

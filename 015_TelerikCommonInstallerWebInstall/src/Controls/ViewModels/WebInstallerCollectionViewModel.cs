@@ -102,7 +102,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         /// </summary>
         private void UpdateProductsReadOnlyState()
         {
-            if (this.Products.Count == 1 && this.Products[0].StateIndicator != StateIndicator.ThereIsUpdate)
+            if (this.Products.Count == 1 && this.Products[0].StateIndicator != StateIndicator.Partial)
             {
                 this.Products[0].IsReadOnly = true;
             }
@@ -110,7 +110,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
 
         private bool ProductIsInstalled(ProductViewModel product)
         {
-            return product.StateIndicator == StateIndicator.UpToDate || product.StateIndicator == StateIndicator.ThereIsUpdate;
+            return product.StateIndicator == StateIndicator.Full || product.StateIndicator == StateIndicator.Partial;
         }
 
         /// <summary>

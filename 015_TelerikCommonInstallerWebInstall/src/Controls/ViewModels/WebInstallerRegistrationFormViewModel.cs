@@ -12,7 +12,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         /// <summary>
         /// Left empty so this form variant never builds an error summary.
         /// </summary>
-        protected override void UpdateErrorSummary()
+        protected override void UpdateError()
         {
         }
     }
