@@ -12,7 +12,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.Helpers
     {
         public DialogButton(DialogOption option, IDialogView view)
         {
-            this.Option = option;
+            this.Text = option.ToString();
             this.Command = new DelegateCommand(() =>
                 {
                     view.DialogResult = option;
@@ -20,15 +20,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.Dialogs.Helpers
                 });
         }
 
-        public DialogOption Option { get; private set; }
-
-        public string Text
-        {
-            get
-            {
-                return this.Option.ToString();
-            }
-        }
+        public string Text { get; private set; }
 
         public ICommand Command { get; private set; }
     }
