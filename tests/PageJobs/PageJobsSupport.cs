@@ -1,9 +1,24 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Windows.Threading;
+using Telerik.CommonInstaller.Application;
+using Telerik.CommonInstaller.Application.DataModel;
+using Telerik.CommonInstaller.Application.DataModel.Fields;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
+using Telerik.CommonInstaller.Application.Estimation;
+using Telerik.CommonInstaller.Application.Estimation.DiskCost;
 using Telerik.CommonInstaller.Application.Helpers;
+using Telerik.CommonInstaller.Application.Metrics;
+using Telerik.CommonInstaller.Application.Services;
+using Telerik.CommonInstaller.DataAccess;
+using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.ViewModels;
+using Telerik.CommonInstaller.InstallerUIBase.Helpers;
+using Telerik.CommonInstaller.WebInstaller.Metrics;
+using Telerik.CommonInstaller.WebInstaller.ViewModels;
+using Unity;
 
 namespace Telerik.CommonInstaller.Tests.PageJobs
 {
@@ -18,6 +33,58 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
             typeof(ApplicationVersionHelper).GetField("applicationVersion", BindingFlags.NonPublic | BindingFlags.Static)
                 .SetValue(null, typeof(WebInstaller.ViewModels.PageViewModelRepository).Assembly.GetName().Version);
         }
+    }
+
+    /// <summary>
+    /// The page view models as the main window makes them: its container registrations, with the
+    /// same concrete types, and the page repository over them. The dialog services are the test's
+    /// (015's open windows); the dispatcher is the test thread's.
+    /// </summary>
+    internal sealed class Pages
+    {
+        public Pages(string collectionCode)
+        {
+            this.Collection = ProductService.Instance.GetProductCollection(collectionCode);
+            TelerikWebsiteLinks.Instance.AddCustomLinks(this.Collection.AdditionalInfo);
+            var trackingService = ProductVersionServiceWrapper.Instance;
+            // App's metrics service; its TrackingConstants are internal to the WebInstaller.
+            var trackingConstants = (ITrackingConstants)Activator.CreateInstance(typeof(MetricsService).Assembly.GetType("Telerik.CommonInstaller.WebInstaller.Metrics.TrackingConstants"));
+            IMetricsService metricsService = new MetricsService(new MetricsSettings(collectionCode), trackingConstants, new MetricsServiceActiveChecker());
+            ICheckIsMetricsServiceActive metricsServiceActiveChecker = new MetricsServiceActiveChecker();
+            IInstallationStateDetector installationStateDetector = new InstallationStateDetector();
+
+            this.Container = new UnityContainer();
+            this.Container.RegisterInstance(this.ShutdownHandler)
+                .RegisterInstance<IInstallerDialogService>(this.Dialogs)
+                .RegisterInstance<IErrorReportDialogService>(this.Dialogs)
+                .RegisterInstance<IEstimationDetailsDialogService>(this.Dialogs)
+                .RegisterInstance<Dispatcher>(Dispatcher.CurrentDispatcher)
+                .RegisterInstance(this.Collection)
+                .RegisterInstance<IFieldRepository>(FieldRepository.Instance)
+                .RegisterInstance(metricsService)
+                .RegisterInstance(new HandledErrorMetricsReporter(trackingService))
+                .RegisterInstance(trackingService)
+                .RegisterInstance<ITroubleshootingDialogService>(this.Dialogs)
+                .RegisterInstance(installationStateDetector)
+                .RegisterType<IActionDiskSpaceEstimationHelper, DiskSpaceEstimationHelper>()
+                .RegisterType<IPackageDiskSpaceEstimationHelper, DiskSpaceEstimationHelper>()
+                .RegisterType<IPackageEstimationRetriever, PackageEstimationRetriever>()
+                .RegisterType<IPackageRetriever, PackageRetriever>()
+                .RegisterType<IInstallPackageFiltrator, InstallPackageFiltrator>()
+                .RegisterType<IPrerequisitesHelper, PrerequisitesHelper>()
+                .RegisterInstance(metricsServiceActiveChecker);
+            this.Repository = new PageViewModelRepository(this.Container);
+        }
+
+        public ProductCollection Collection { get; private set; }
+
+        public TestDialogs Dialogs { get; } = new TestDialogs();
+
+        public ShutdownHandler ShutdownHandler { get; } = new ShutdownHandler();
+
+        public IUnityContainer Container { get; private set; }
+
+        public PageViewModelRepository Repository { get; private set; }
     }
 
     /// <summary>
