@@ -35,6 +35,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
             var dialog = new TestDialogs();
             var viewModel = new ApplicationErrorReporterViewModel(new ApplicationCrashErrorInfo(new InvalidOperationException(marker), "WebInstaller"), dialog);
             SessionService.Instance.StartSession(ServiceStubFixture.CollectionCode);
+            AuthenticationService.Instance.CurrentUserCredential = null;
 
             viewModel.Email = "not an e-mail";
             viewModel.SendReportCommand.Execute(null);
