@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Threading;
 using Telerik.CommonInstaller.Application;
+using Telerik.CommonInstaller.Application.Actions;
+using Telerik.CommonInstaller.Application.Actions.ProductActions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.DataModel.Fields;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
@@ -85,6 +88,29 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
         public IUnityContainer Container { get; private set; }
 
         public PageViewModelRepository Repository { get; private set; }
+
+        /// <summary>
+        /// The summary page as the page repository builds it after an installation, with the
+        /// quick start link of the product it names, when the product has one.
+        /// </summary>
+        public SummaryPageViewModel Summary(InstallationSummary summary, ProductVersion quickStartProduct)
+        {
+            var link = new QuickStartLinkHelper().GetQuickStartLink(quickStartProduct);
+            var quickStartLinkAction = link == null ? null : new ProductQuickStartLinkAction(quickStartProduct, link.LinkTitle, link.LinkPath);
+            return this.Container.BuildUp(new SummaryPageViewModel(summary, quickStartLinkAction, this.Collection.AdditionalInfo));
+        }
+
+        /// <summary>
+        /// Runs the actions through the installation service and waits for its summary.
+        /// </summary>
+        public static InstallationSummary Install(InstallationService service, params InstallActionBase[] actions)
+        {
+            var finished = new ManualResetEventSlim();
+            service.InstallationFinished += (sender, e) => finished.Set();
+            service.StartActions(actions);
+            Xunit.Assert.True(finished.Wait(60000), "The installation did not finish.");
+            return service.InstallationSummary;
+        }
     }
 
     /// <summary>
