@@ -31,6 +31,7 @@ namespace Telerik.CommonInstaller.Operations.Installation.Msi
         public MsiInstallationOperationStartInfo(MsiInstallationOperationStartInfo startInfo)
             : this(startInfo.OperationTitle, startInfo.installationInfo, startInfo.dialogHandler)
         {
+            this.Tag = startInfo.Tag;
         }
 
         public override DialogHandlerBase DialogHandler

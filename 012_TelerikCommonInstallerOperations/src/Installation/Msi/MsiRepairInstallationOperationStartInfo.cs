@@ -32,6 +32,7 @@ namespace Telerik.CommonInstaller.Operations.Installation.Msi
         public MsiRepairInstallationOperationStartInfo(MsiRepairInstallationOperationStartInfo startInfo)
             : this(startInfo.OperationTitle, startInfo.installationInfo, startInfo.dialogHandler)
         {
+            this.Tag = startInfo.Tag;
         }
 
         public override DialogHandlerBase DialogHandler
