@@ -155,6 +155,7 @@ namespace Telerik.CommonInstaller.Application.Actions
             // updated product.
             if (this.ActionState == ActionState.Completed)
             {
+                InstallationStateDetector.RefreshCache();
                 this.Product.RefreshState();
             }
 
