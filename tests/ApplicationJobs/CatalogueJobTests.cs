@@ -31,9 +31,9 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
             Assert.Equal(new[] { "CORE", "LEGACY", "BROKEN" }, collection.Products.Select(p => p.Code));
             var core = JobsCatalogue.Product(collection, "CORE");
             var legacy = JobsCatalogue.Product(collection, "LEGACY");
-            Assert.Equal(new object[] { "Core Suite", "Controls for desktop applications", "JOBS", "2024.1.1", LicenseType.Trial, DevelopmentStage.Stable, ProductInstallationState.NotInstalled },
+            Assert.Equal(new object[] { "Core Suite", "Controls for desktop applications", "JOBS", "2024.1.1", LicenseType.Free, DevelopmentStage.Stable, ProductInstallationState.NotInstalled },
                 new object[] { core.Name, core.Description, core.Group, core.Version, core.LicenseType, core.DevelopmentStage, core.ProductInstallationState });
-            Assert.Equal(new object[] { "1.0.0", LicenseType.Free, ProductInstallationState.FullyInstalled },
+            Assert.Equal(new object[] { "1.0.0", LicenseType.Trial, ProductInstallationState.FullyInstalled },
                 new object[] { legacy.Version, legacy.LicenseType, legacy.ProductInstallationState });
             Assert.Equal(new[] { "Core.msi" }, core.InstallInfo.InstallPackages.Select(p => ((DownloadSourceInfo)p.SourceInfo).TargetFileName));
         }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -11,6 +12,7 @@ using Newtonsoft.Json.Linq;
 using stub::Telerik.CommonInstaller.ServiceStub;
 using Telerik.CommonInstaller.Application;
 using Telerik.CommonInstaller.Application.DataModel;
+using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.DataAccess;
 using Telerik.CommonInstaller.DataAccess.Helpers;
@@ -56,7 +58,7 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
 
         /// <summary>
         /// Starts the server and the session on first use; every test starts on an empty Windows
-        /// Installer table and a fresh detection cache.
+        /// Installer table, no installer log left from an earlier test and a fresh detection cache.
         /// </summary>
         public JobsCatalogue Use(ServiceStubFixture services)
         {
@@ -78,10 +80,15 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 var settings = ProductVersionServiceWrapper.Instance.ClientSettings;
                 var downloadsService = new DownloadsService(new Telerik.CommonInstaller.DataAccess.RestClient.RestClient(settings), new Uri(settings.DownloadsServicesBaseUrl), new Uri(settings.TrackingServicesBaseUrl), "Installer");
                 ConfigurationInfoService.InitializeService(new ConfigurationFileLocator(downloadsService), ProductVersionServiceWrapper.Instance.ReportMetricsAsync);
+                SessionService.Instance.EndSession(SessionEndReasonType.Success, false);
                 SessionService.Instance.StartSession(CollectionCode);
+
+                // The program's version is its entry assembly's; the test host has none.
+                typeof(ApplicationVersionHelper).GetField("applicationVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, typeof(ProductInstaller).Assembly.GetName().Version);
             }
 
             File.Delete(Path.Combine(Folder, "msi-products.txt"));
+            Microsoft.Deployment.WindowsInstaller.Installer.EnableLog(Microsoft.Deployment.WindowsInstaller.InstallLogModes.None, null, false, false);
             InstallationStateDetector.RefreshCache();
             return this;
         }
@@ -164,8 +171,8 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 },
                 Releases = new[]
                 {
-                    Release(1, "CORE", "2024.1.1", "Trial", "Core.msi", "1", "<Prerequisites /><InputFields><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
-                    Release(2, "LEGACY", "1.0.0", "Free", "Legacy.msi", "2", "<Prerequisites><Id>Runtime</Id></Prerequisites><InputFields />"),
+                    Release(1, "CORE", "2024.1.1", "Free", "Core.msi", "1", "<Prerequisites /><InputFields><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
+                    Release(2, "LEGACY", "1.0.0", "Trial", "Legacy.msi", "2", "<Prerequisites><Id>Runtime</Id></Prerequisites><InputFields />"),
                     Release(3, "BROKEN", "2024.1.1", "Trial", "Broken.msi", "3", "<Prerequisites /><InputFields />")
                 },
                 Users = new[]
