@@ -37,7 +37,8 @@ namespace Telerik.CommonInstaller.Application.Metrics
             this.trackingConstants = trackingConstants;
 
             // Start runs in the constructor, so a failure to start is reported instead of failing
-            // construction.
+            // construction. The machine-wide switch applies from the start, before any choice.
+            SafeExecute(() => this.SetTrackingEnabled(true));
             SafeExecute(() => EqatecMetricsService.Start());
         }
 
