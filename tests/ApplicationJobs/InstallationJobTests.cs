@@ -54,6 +54,8 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
             Assert.Equal("--user " + JobsCatalogue.UserEmail, File.ReadAllText(Path.Combine(JobsCatalogue.RuntimeFolder, "started.txt")).Trim());
             Assert.Superset(new HashSet<string> { "Core.msi", "Legacy.msi" }, new HashSet<string>(JobsCatalogue.Records("FileDownload").Select(r => (string)r["Name"])));
             Assert.Contains(JobsCatalogue.Records("GetInstallerReleasesByProductVersion"), r => (string)r["ProductCode"] == "LEGACY");
+            Assert.All(new[] { "LogFileDownloadStartFromInstaller", "LogFileDownloadEndFromInstallerV2", "LogInstallationStart" }, kind => Assert.Contains(JobsCatalogue.Records(kind), r => (int)r["ProductFileId"] == 602));
+            Assert.Contains(JobsCatalogue.Records("TrackingEvent"), r => (string)r["Type"] == "InstallationStart");
             Assert.Contains(JobsCatalogue.Records("VerifySelectedProductsAccess"), r => r["Selections"].Count() == 2);
 
             core.VisibleFeatureSet.VisibleFeatures.Single(f => f.GlobalFeatureId == "Demos").IsSelected = true;

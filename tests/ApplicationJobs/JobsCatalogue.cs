@@ -80,6 +80,7 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 var settings = ProductVersionServiceWrapper.Instance.ClientSettings;
                 var downloadsService = new DownloadsService(new Telerik.CommonInstaller.DataAccess.RestClient.RestClient(settings), new Uri(settings.DownloadsServicesBaseUrl), new Uri(settings.TrackingServicesBaseUrl), "Installer");
                 ConfigurationInfoService.InitializeService(new ConfigurationFileLocator(downloadsService), ProductVersionServiceWrapper.Instance.ReportMetricsAsync);
+                // A session that an earlier test left open would keep its collection.
                 SessionService.Instance.EndSession(SessionEndReasonType.Success, false);
                 SessionService.Instance.StartSession(CollectionCode);
 
@@ -145,7 +146,10 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 }
             }
 
-            Directory.Delete(Folder, true);
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
         }
 
         private static void WriteCatalogue()
@@ -171,9 +175,9 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 },
                 Releases = new[]
                 {
-                    Release(1, "CORE", "2024.1.1", "Free", "Core.msi", "1", "<Prerequisites /><InputFields><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
-                    Release(2, "LEGACY", "1.0.0", "Trial", "Legacy.msi", "2", "<Prerequisites><Id>Runtime</Id></Prerequisites><InputFields />"),
-                    Release(3, "BROKEN", "2024.1.1", "Trial", "Broken.msi", "3", "<Prerequisites /><InputFields />")
+                    Release(1, "CORE", "2024.1.1", "Free", "Core.msi", "<Prerequisites /><InputFields><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
+                    Release(2, "LEGACY", "1.0.0", "Trial", "Legacy.msi", "<Prerequisites><Id>Runtime</Id></Prerequisites><InputFields />"),
+                    Release(3, "BROKEN", "2024.1.1", "Trial", "Broken.msi", "<Prerequisites /><InputFields />")
                 },
                 Users = new[]
                 {
@@ -220,10 +224,10 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
             return new { ProductId = id, ProductCode = code, Name = name, Type = "New", Selected = true, Tags = newDownloads ? new[] { DownloadsConfiguration.NewDownloadSystemTag } : new string[0], AdditionalInfo = new { ProductGroup = "JOBS", ShortDescription = description } };
         }
 
-        private static object Release(int number, string code, string version, string downloadType, string fileName, string productCodeEnd, string metadata)
+        private static object Release(int number, string code, string version, string downloadType, string fileName, string metadata)
         {
             var guid = "70000000-0000-4000-8000-00000000000" + number;
-            var userData = string.Format("<Msi Name=\"{0}\" ProductCode=\"C0000000-0000-4000-8000-00000000000{1}\" VersionString=\"{2}\" RequiredSpaceEstimate=\"1048576\">{3}</Msi>", code, productCodeEnd, version, metadata);
+            var userData = string.Format("<Msi Name=\"{0}\" ProductCode=\"C0000000-0000-4000-8000-00000000000{1}\" VersionString=\"{2}\" RequiredSpaceEstimate=\"1048576\">{3}</Msi>", code, number, version, metadata);
             return new
             {
                 ReleaseId = guid, ProductCode = code, Version = version, ReleaseDate = "2024-03-0" + number, DownloadType = downloadType, DownloadOptionId = guid.Replace("7000", "7100"),
