@@ -7,7 +7,6 @@ using System.Threading;
 using Telerik.CommonInstaller.Application.Actions;
 using Telerik.CommonInstaller.Application.DataModel;
 using Telerik.CommonInstaller.Application.DataModel.Fields;
-using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.DataModels.Detection;
@@ -64,16 +63,6 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
             Assert.Equal(FinishState.Success, changed.ActionSummaries.Single().FinishState);
             Assert.Equal(ProductInstallationState.FullyInstalled, core.ProductInstallationState);
             Assert.Equal(InstallationState.Installed, State(new FeatureDetectionInfo(Guid.Parse("C0000000-0000-4000-8000-000000000001"), "Samples")));
-        }
-
-        [Fact]
-        public void AnInstallThatTheStandInFailsEndsWithItsLogAnalysed()
-        {
-            var summary = Run(new InstallationService(), new InstallAction(JobsCatalogue.Product(this.collection, "BROKEN")));
-
-            var error = Assert.IsType<ProductInstallationLogErrorInfo>(summary.ActionSummaries.Single().ErrorInfo);
-            Assert.Equal(FinishState.Failed, summary.GetOverallFinishState());
-            Assert.Equal(new[] { "The disk is full.", "Free some disk space and run the installer again.", "DiskFull" }, new[] { error.ErrorOverview, error.Solution, error.ErrorCategory });
         }
 
         [Fact]

@@ -152,7 +152,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
             {
                 productStatusAction = ProductStatusAction.UnableToInstall;
             }
-            else if (StateIndicator == StateIndicator.None)
+            else if (!ShouldInstall)
             {
                 productStatusAction = ProductStatusAction.NotInstall;
             }
