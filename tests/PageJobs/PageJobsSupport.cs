@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Threading;
 using Telerik.CommonInstaller.Application;
@@ -25,19 +24,6 @@ using Unity;
 
 namespace Telerik.CommonInstaller.Tests.PageJobs
 {
-    internal static class ProgramVersion
-    {
-        /// <summary>
-        /// The reports carry the version of the entry assembly, the WebInstaller exe; under the
-        /// test host no assembly is the entry one, so its version is set where the program caches it.
-        /// </summary>
-        public static void Use()
-        {
-            typeof(ApplicationVersionHelper).GetField("applicationVersion", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, typeof(WebInstaller.ViewModels.PageViewModelRepository).Assembly.GetName().Version);
-        }
-    }
-
     /// <summary>
     /// The page view models as the main window makes them: its container registrations, with the
     /// same concrete types, and the page repository over them. The dialog services are the test's

@@ -1,4 +1,4 @@
-using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -19,8 +19,8 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
     /// <summary>
     /// The last page. Done shuts the application down through Application.Current (WPF), and the
     /// error reports are sent by the main window's view model, whose page field is a WPF
-    /// UserControl; both are left to the program, and the report goes out here through the calls
-    /// that view model makes.
+    /// UserControl; both are left to the program: the window's closing reaches the page through
+    /// the shutdown handler, and the report goes out through the calls that view model makes.
     /// </summary>
     [Collection(ServiceStubCollection.Name)]
     public class SummaryPageTests : IClassFixture<JobsCatalogue>
@@ -56,6 +56,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
                 failure.OpenTroubleshootingDialogAction.Command.Execute(null);
 
                 Assert.Same(success.LaunchQuickStartLinkAction, success.MainAction);
+                Assert.Equal("Core Quick Start", success.MainAction.Label);
                 Assert.Equal(new[] { true, true, true, true, false, false }, Offered(success));
                 Assert.Same(failure.DownloadOfflineInstallerAction, failure.MainAction);
                 Assert.Equal(new[] { false, false, false, true, true, true }, Offered(failure));
@@ -78,6 +79,12 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
                 var sent = JobsCatalogue.Records("Error").Single(r => (string)r["Type"] == "InstallationFailure");
                 Assert.Contains("DiskFull", sent.ToString());
                 Assert.Contains("There is not enough space on the disk", sent.ToString());
+
+                // The user asked for the downloads to be cleared when the window closes.
+                Assert.NotEmpty(Directory.GetFiles(InstallationHelper.Instance.DownloadDir));
+                failure.ShouldCleanDownloadsFolder = true;
+                pages.ShutdownHandler.RequestShutdown(new CancelEventArgs());
+                Assert.Empty(Directory.GetFiles(InstallationHelper.Instance.DownloadDir));
             }
             finally
             {
