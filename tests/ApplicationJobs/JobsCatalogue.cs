@@ -156,7 +156,7 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
         {
             var files = Directory.CreateDirectory(Path.Combine(Folder, "files")).FullName;
             Directory.CreateDirectory(Path.Combine(Folder, "config"));
-            WritePackage("Core.msi", "C0000000-0000-4000-8000-000000000001", "Core Suite", "2024.1.1", "Feature=Core", "Feature=Samples", "Feature=VsIntegration");
+            WritePackage("Core.msi", "C0000000-0000-4000-8000-000000000001", "Core Suite", "2024.1.1", "Feature=Core", "Feature=Samples", "Feature=VsIntegration", "Feature=Shortcuts");
             WritePackage("Legacy.msi", "C0000000-0000-4000-8000-000000000002", "Legacy Tools", "1.0.0", "Feature=Core");
             WritePackage("Broken.msi", "C0000000-0000-4000-8000-000000000003", "Broken Kit", "2024.1.1", "Feature=Core", "Fail=There is not enough space on the disk");
             WritePackage("Runtime.msi", "C0000000-0000-4000-8000-000000000004", "Runtime", "1.0.0", "Feature=Core");
@@ -175,7 +175,7 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
                 },
                 Releases = new[]
                 {
-                    Release(1, "CORE", "2024.1.1", "Free", "Core.msi", "<Prerequisites /><InputFields><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
+                    Release(1, "CORE", "2024.1.1", "Free", "Core.msi", "<Prerequisites /><InputFields><Id>CoreLocation</Id><Id>CoreFeatures</Id></InputFields><AdditionalParameters>" + Parameters + "</AdditionalParameters>"),
                     Release(2, "LEGACY", "1.0.0", "Trial", "Legacy.msi", "<Prerequisites><Id>Runtime</Id></Prerequisites><InputFields />"),
                     Release(3, "BROKEN", "2024.1.1", "Trial", "Broken.msi", "<Prerequisites /><InputFields />")
                 },
@@ -200,14 +200,16 @@ namespace Telerik.CommonInstaller.Tests.ApplicationJobs
   </Installers>
   <InputFields>
     <FeatureSetInput Id='CoreFeatures'><FeatureSet>
-      <Feature Id='Core' /><Feature Id='Samples' GlobalFeatureId='Demos' ShouldPreselect='false' /><Feature Id='VsIntegration' GlobalFeatureId='Vs2022Integration' />
+      <Feature Id='Core' /><Feature Id='Samples' GlobalFeatureId='Demos' ShouldPreselect='false' /><Feature Id='VsIntegration' GlobalFeatureId='Vs2022Integration' /><Feature Id='Shortcuts' GlobalFeatureId='DesktopShortcuts' />
     </FeatureSet></FeatureSetInput>
     <InstallLocationInput Id='RuntimeLocation' TargetProperty='INSTALLDIR' />
+    <InstallLocationInput Id='CoreLocation' TargetProperty='INSTALLDIR' />
     <RunSitefinityInput Id='RuntimeStart' SitefinityParametersFormatString='--user {0}' />
   </InputFields>
   <Detections><Registry Id='Vs2022' Name='Visual Studio 2022' RegistryType='CurrentUser' RegistryPlatform='X86' RegistryKey='" + VisualStudioKey + @"' RegistryValueName='InstallDir' /></Detections>
   <GlobalFeatures>
     <GlobalFeature Id='Demos' DisplayName='Demos' Order='1' />
+    <GlobalFeature Id='DesktopShortcuts' DisplayName='Desktop shortcuts' Order='2' />
     <GlobalFeature Id='Vs2022Integration' DisplayName='Visual Studio 2022' Order='17'><RequiredCondition Id='Vs2022' /></GlobalFeature>
   </GlobalFeatures>
   <InstallerTimeEstimates />

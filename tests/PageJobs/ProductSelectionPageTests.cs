@@ -26,7 +26,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
         [Fact]
         public void ChoosingChangesTheEstimateAndNextAsksForThePrerequisiteBeforeLeadingToTheOptions()
         {
-            JobsCatalogue.InstallDirectly("Core.msi", "Core,Samples,VsIntegration");
+            JobsCatalogue.InstallDirectly("Core.msi", "Core,Samples,VsIntegration,Shortcuts");
             var pages = new Pages(JobsCatalogue.CollectionCode);
             pages.Dialogs.Answer = DialogOption.Yes;
             var page = pages.Repository.GetViewModel<WebInstallerProductSelectionViewModel>();
