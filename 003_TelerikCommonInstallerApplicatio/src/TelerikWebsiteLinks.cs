@@ -8,7 +8,7 @@ namespace Telerik.CommonInstaller.Application
     /// </summary>
     public class TelerikWebsiteLinks
     {
-        private const string WebsiteUrl = "https://www.telerik.com/";
+        private const string WebsiteUrl = "https://www.vendor.example/";
 
         private static readonly TelerikWebsiteLinks instance = new TelerikWebsiteLinks();
 
