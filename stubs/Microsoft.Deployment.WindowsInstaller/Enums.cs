@@ -42,18 +42,27 @@ namespace Microsoft.Deployment.WindowsInstaller
         ShowDialog = 1 << 14
     }
 
+    /// <summary>
+    /// The installer's own UI level.
+    /// </summary>
     public enum InstallUIOptions
     {
         Default = 0,
         Silent = 2
     }
 
+    /// <summary>
+    /// Whether a product or feature is installed (Local) or not (Absent).
+    /// </summary>
     public enum InstallState
     {
         Absent = 2,
         Local = 3
     }
 
+    /// <summary>
+    /// The answer to an install message.
+    /// </summary>
     public enum MessageResult
     {
         Error = -1,
@@ -67,6 +76,9 @@ namespace Microsoft.Deployment.WindowsInstaller
         No = 7
     }
 
+    /// <summary>
+    /// The buttons an install message asks for.
+    /// </summary>
     public enum MessageButtons
     {
         OK,
@@ -77,11 +89,17 @@ namespace Microsoft.Deployment.WindowsInstaller
         RetryCancel
     }
 
+    /// <summary>
+    /// The icon of an install message.
+    /// </summary>
     public enum MessageIcon
     {
         None
     }
 
+    /// <summary>
+    /// The default button of an install message.
+    /// </summary>
     public enum MessageDefaultButton
     {
         Button1

@@ -85,6 +85,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         }
     }
 
+    /// <summary>
+    /// An installer collection: the products it offers and its activation e-mail templates.
+    /// </summary>
     public class CatalogueCollection
     {
         public int Id { get; set; }
@@ -100,6 +103,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         public List<string> Products { get; set; } = new List<string>();
     }
 
+    /// <summary>
+    /// A product of the catalogue, as the collection lists it.
+    /// </summary>
     public class CatalogueProduct
     {
         public int ProductId { get; set; }
@@ -119,6 +125,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         public JObject AdditionalInfo { get; set; } = new JObject();
     }
 
+    /// <summary>
+    /// A published release of a product, with its files.
+    /// </summary>
     public class CatalogueRelease
     {
         public Guid ReleaseId { get; set; }
@@ -147,6 +156,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         }
     }
 
+    /// <summary>
+    /// A release file, served from the catalogue's files/ folder.
+    /// </summary>
     public class CatalogueFile
     {
         public Guid Id { get; set; }
@@ -178,6 +190,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         public string Hash { get; set; }
     }
 
+    /// <summary>
+    /// An account of the catalogue, with its licences.
+    /// </summary>
     public class CatalogueUser
     {
         private string hashedKey;
@@ -245,6 +260,9 @@ namespace Telerik.CommonInstaller.ServiceStub
         }
     }
 
+    /// <summary>
+    /// A licence of a user for a product, up to its subscription's end.
+    /// </summary>
     public class CatalogueLicense
     {
         public string ProductCode { get; set; }
