@@ -141,8 +141,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         }
 
         /// <summary>
-        /// Error wins over every other status; unselected or full items not needing install stay
-        /// None.
+        /// UnableToInstall wins over every other status; items that should not install stay
+        /// NotInstall.
         /// </summary>
         public ProductSelection GetProductSelection()
         {
