@@ -1,7 +1,6 @@
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Xml;
 
 namespace Telerik.CommonInstaller.SystemWrappers.Helpers
 {
@@ -24,17 +23,6 @@ namespace Telerik.CommonInstaller.SystemWrappers.Helpers
         {
             var data = ProtectedData.Unprotect(File.ReadAllBytes(path), null, DataProtectionScope.CurrentUser);
             return Encoding.UTF8.GetString(data);
-        }
-
-        /// <summary>
-        /// Decodes the file and loads it as XML, without resolving external entities.
-        /// </summary>
-        public static XmlDocument DecodeToXmlDocument(string path)
-        {
-            var document = new XmlDocument();
-            document.XmlResolver = null;
-            document.LoadXml(Decode(path));
-            return document;
         }
     }
 }

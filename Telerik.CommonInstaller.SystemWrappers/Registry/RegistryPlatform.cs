@@ -1,12 +1,11 @@
 namespace Telerik.CommonInstaller.SystemWrappers.Registry
 {
     /// <summary>
-    /// Registry view to open: the process's own, the 32-bit or the 64-bit one. The other names are
+    /// Registry view to open: the 32-bit or the 64-bit one. The other names are
     /// the spellings callers use for the same views.
     /// </summary>
     public enum RegistryPlatform
     {
-        Default,
         x86,
         x64,
         x32 = x86,

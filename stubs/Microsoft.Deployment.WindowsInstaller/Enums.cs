@@ -47,7 +47,6 @@ namespace Microsoft.Deployment.WindowsInstaller
     /// </summary>
     public enum InstallUIOptions
     {
-        Default = 0,
         Silent = 2
     }
 

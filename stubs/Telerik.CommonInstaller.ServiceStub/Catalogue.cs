@@ -245,7 +245,7 @@ namespace Telerik.CommonInstaller.ServiceStub
 
         /// <summary>
         /// True when the user may have the release: a public one always; a purchased one when a
-        /// licence of the user names its product and the subscription had not ended by its date.
+        /// licence of the user names its product and has a subscription that had not ended by its date.
         /// </summary>
         public static bool MayHave(CatalogueUser user, CatalogueRelease release)
         {
@@ -256,7 +256,7 @@ namespace Telerik.CommonInstaller.ServiceStub
 
             return user != null && user.Status != "Deactivated" && user.Licenses.Any(l =>
                 string.Equals(l.ProductCode, release.ProductCode, StringComparison.OrdinalIgnoreCase)
-                && (!l.SubscriptionExpires.HasValue || release.ReleaseDate <= l.SubscriptionExpires.Value));
+                && l.SubscriptionExpires.HasValue && release.ReleaseDate <= l.SubscriptionExpires.Value);
         }
     }
 

@@ -238,18 +238,12 @@ namespace Telerik.CommonInstaller.ServiceStub
         }
 
         /// <summary>
-        /// Records a licence for a file; a purchased release's file only for a client licensed for it.
+        /// The licence server is not rebuilt: every request is recorded and refused.
         /// </summary>
         public void CreateLicenseFromInstaller(int productFileId, int clientId, FileType fileType, Configuration configuration, int installerCollectionId, Guid sessionGuid, LicenseType licenseType)
         {
-            var file = this.Catalogue.Files.FirstOrDefault(f => f.ProductFileId == productFileId) ?? throw Fault("Unknown product file " + productFileId);
-            var user = this.state.FindUserByClientId(clientId);
-            if (!CatalogueUser.MayHave(user, file.Release))
-            {
-                throw Fault("Client " + clientId + " has no licence for " + file.Release.ProductCode + ".");
-            }
-
             this.state.Record("CreateLicenseFromInstaller", new { SessionGuid = sessionGuid, ProductFileId = productFileId, ClientId = clientId, FileType = fileType.ToString(), Configuration = configuration.ToString(), CollectionId = installerCollectionId, LicenseType = licenseType.ToString() });
+            throw Fault("No licence can be created.");
         }
 
         public int LogFileDownloadStartFromInstaller(int productFileId, int clientId, bool canAccessAmazon, Guid sessionGuid)

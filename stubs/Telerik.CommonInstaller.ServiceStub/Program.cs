@@ -24,7 +24,7 @@
 //                                            release the user is not licensed for. {hash} may instead be
 //                                            a configuration file name (e.g. InstallerInfoRepository):
 //                                            302 to config/{name}.xml.
-//   POST runtime/v1/licenses                 {releaseId, usage}: a licence; 403 as above
+//   POST runtime/v1/licenses                 {releaseId, usage}: always 403 (no licence server)
 //   POST tracking/v1/events, metrics/v1/events, metrics/v1/events/errors
 //                                            gzip or plain JSON, decompressed and recorded
 //   GET  config/{name}                       the catalogue's config/{name} (no token)
@@ -54,7 +54,8 @@
 //   files/   the installer files (their Size and Hash, the SHA-1 in hex, are taken from the bytes)
 //   config/  the configuration files (InstallerInfoRepository.xml, ErrorCategories.xml, ...)
 // A purchased release goes only to a user with a licence for its product whose subscription had
-// not ended by the release date; the server grants nothing else.
+// not ended by the release date; the sample catalogue gives no user a licence. The licence server
+// is not rebuilt: a licence request (SOAP CreateLicenseFromInstaller, REST licenses) is always refused.
 //
 // Records: <records>/records.jsonl, one JSON object a line: {"Time", "Kind", "Data"}. Kind is the
 // SOAP operation's name (Data: its arguments, no passwords), or SignUp, ActivationEmail, Token,

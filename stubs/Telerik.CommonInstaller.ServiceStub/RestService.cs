@@ -344,22 +344,13 @@ namespace Telerik.CommonInstaller.ServiceStub
         }
 
         /// <summary>
-        /// A licence for the release of a download; a purchased release only for a licensed user.
+        /// The licence server is not rebuilt: every request is recorded and answered 403.
         /// </summary>
         private void CreateLicense(HttpListenerContext context, CatalogueUser user)
         {
             var body = JObject.Parse(ReadBody(context.Request));
-            var releaseId = (Guid?)body["releaseId"];
-            var release = this.Catalogue.Releases.FirstOrDefault(r => r.ReleaseId == releaseId);
-            int status = release == null ? 404 : CatalogueUser.MayHave(user, release) ? 200 : 403;
-            this.state.Record("License", new { ReleaseId = releaseId, Usage = body["usage"], User = user?.Email, Status = status });
-            if (status != 200)
-            {
-                Send(context, status, new { error = "No licence can be created for this release." });
-                return;
-            }
-
-            Send(context, 200, new { LicenseId = Guid.NewGuid(), release.ReleaseId, release.ProductCode, LicenseType = release.DownloadType, LicensedTo = user?.Email });
+            this.state.Record("License", new { ReleaseId = (Guid?)body["releaseId"], Usage = body["usage"], User = user?.Email, Status = 403 });
+            SendBytes(context, 403, new byte[0]);
         }
 
         private void SendConfigurationFile(HttpListenerContext context, string name)
@@ -526,9 +517,13 @@ namespace Telerik.CommonInstaller.ServiceStub
             }
         }
 
+        /// <summary>
+        /// Each answer closes its connection, so no idle connection of a client outlives a Stop.
+        /// </summary>
         private static void SendBytes(HttpListenerContext context, int status, byte[] body)
         {
             context.Response.StatusCode = status;
+            context.Response.KeepAlive = false;
             context.Response.ContentLength64 = body.Length;
             context.Response.OutputStream.Write(body, 0, body.Length);
         }

@@ -70,14 +70,6 @@ namespace Telerik.CommonInstaller.ServiceStub
             }
         }
 
-        public CatalogueUser FindUserByClientId(int clientId)
-        {
-            lock (this.syncRoot)
-            {
-                return this.users.Values.FirstOrDefault(u => u.ClientId == clientId && clientId != 0);
-            }
-        }
-
         /// <summary>
         /// The user whose password, or else the key the service handed out, matches; null when
         /// none does or the account is deactivated.

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Telerik.CommonInstaller.Application.Estimation
 {
     /// <summary>
@@ -11,14 +9,8 @@ namespace Telerik.CommonInstaller.Application.Estimation
 
         string ProductName { get; }
 
-        string ProductGroupName { get; }
-
-        IEnumerable<string> DependentPackages { get; }
-
         double DownloadEstimate { get; }
 
         double InstallEstimate { get; }
-
-        PackageType PackageType { get; }
     }
 }

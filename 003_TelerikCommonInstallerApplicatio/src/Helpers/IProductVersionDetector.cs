@@ -7,8 +7,6 @@ namespace Telerik.CommonInstaller.Application.Helpers
     /// </summary>
     public interface IProductVersionDetector
     {
-        bool CheckMultipleVersionsInstalled();
-
         IInstalledProductVersion GetLatestInstalledProductVersion();
     }
 }

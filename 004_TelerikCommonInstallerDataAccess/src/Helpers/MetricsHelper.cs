@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Telerik.CommonInstaller.DataAccess.Exceptions;
 
 namespace Telerik.CommonInstaller.DataAccess.Helpers
@@ -13,11 +11,6 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers
         public static string GetInnerMostExceptionMessage(Exception e)
         {
             return InnerExceptionSearcher.GetInnerMostException(e).Message;
-        }
-
-        public static string GetInnerMostExceptionsMessages(IEnumerable<Exception> exceptions)
-        {
-            return string.Join(Environment.NewLine, exceptions.Select(GetInnerMostExceptionMessage));
         }
     }
 }

@@ -32,13 +32,6 @@ namespace Telerik.CommonInstaller.DataAccess.Helpers
             };
         }
 
-        public static IDictionary<string, object> GetFileArtifactPayload(DownloadOptionFile file, string address)
-        {
-            var payload = GetFileArtifactPayload(file);
-            payload.Add("Address", address);
-            return payload;
-        }
-
         public static IDictionary<string, object> GetStackTracePayload(Exception e)
         {
             return new Dictionary<string, object> { { "StackTrace", e.ToString() } };

@@ -8,7 +8,5 @@ namespace Telerik.CommonInstaller.DataModels.Detection
 		CurrentUser,
 		LocalMachine,
 		MSI,
-		[System.Xml.Serialization.XmlIgnore]
-		HKLM = LocalMachine,
 	}
 }

@@ -124,7 +124,6 @@ namespace Telerik.CommonInstaller.InstallerUIBase
       // Handlers are detached before the session ends so no late error or message can open a
       // dialog while the application is exiting.
       this.communicationExceptionHandler.WebExceptionOccurred -= this.CommunicationExceptionHandler_WebExceptionOccurred;
-      this.communicationExceptionHandler.Dispose();
       this.DispatcherUnhandledException -= this.Application_DispatcherUnhandledException;
 
       MessageService.Instance.MessageRequested -= this.OnMessageRequested;
@@ -135,7 +134,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
         this.concurrencyMutex.Dispose();
       }
 
-      // Every exit path that reaches OnExit ends the session as Successful, including exits after
+      // Every exit path that reaches OnExit ends the session as Success, including exits after
       // an error dialog whose SafeEndSession already ended it.
       AppSessionService.Instance.EndSession(SessionEndReasonType.Success, false);
 

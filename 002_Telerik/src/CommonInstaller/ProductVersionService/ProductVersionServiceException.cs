@@ -8,9 +8,5 @@ namespace Telerik.CommonInstaller.ProductVersionService
     /// </summary>
     public class ProductVersionServiceException : Exception
     {
-        public ProductVersionServiceException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }
