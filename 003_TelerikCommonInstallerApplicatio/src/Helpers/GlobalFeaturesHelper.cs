@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telerik.CommonInstaller.Application.DataModel.Features;
 using Telerik.CommonInstaller.DataModels.Installation.Features;
-using Telerik.CommonInstaller.Operations.Install.PreOperations;
 using Telerik.CommonInstaller.ProductInfoService;
 
 namespace Telerik.CommonInstaller.Application.Helpers

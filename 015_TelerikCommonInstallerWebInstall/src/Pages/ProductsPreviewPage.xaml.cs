@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.CommonInstaller.InstallerUIBase.Pages;
+using Telerik.CommonInstaller.InstallerUIBase.Navigation;
 
 namespace Telerik.CommonInstaller.WebInstaller.Pages
 {
