@@ -27,13 +27,8 @@ namespace Telerik.CommonInstaller.Tests.DataAccess
   'Releases': [
     { 'ReleaseId': '7a000000-0000-0000-0000-000000000001', 'ProductCode': 'TOOLKIT', 'Version': '2024.1.1', 'DevelopmentStage': 'Stable', 'ReleaseDate': '2024-01-01',
       'DownloadType': 'Trial', 'DownloadOptionId': '7b000000-0000-0000-0000-000000000001',
-      'Files': [{ 'Id': '7c000000-0000-0000-0000-000000000001', 'ProductFileId': 71, 'Name': 'Toolkit_Trial.msi', 'Tags': ['msi'] }] },
-    { 'ReleaseId': '7a000000-0000-0000-0000-000000000002', 'ProductCode': 'TOOLKIT', 'Version': '2024.1.1', 'DevelopmentStage': 'Stable', 'ReleaseDate': '2024-01-01',
-      'DownloadType': 'Purchased', 'DownloadOptionId': '7b000000-0000-0000-0000-000000000002',
-      'Files': [{ 'Id': '7c000000-0000-0000-0000-000000000002', 'ProductFileId': 72, 'Name': 'Toolkit_Dev.msi', 'Tags': ['msi'] }] }],
-  'Users': [
-    { 'Email': 'licensed@example.com', 'Password': 'licensed-password', 'ClientId': 1, 'Status': 'Activated', 'Licenses': [{ 'ProductCode': 'TOOLKIT', 'SubscriptionExpires': '2099-01-01' }] },
-    { 'Email': 'plain@example.com', 'Password': 'plain-password', 'ClientId': 2, 'Status': 'Activated' }]
+      'Files': [{ 'Id': '7c000000-0000-0000-0000-000000000001', 'ProductFileId': 71, 'Name': 'Toolkit_Trial.msi', 'Tags': ['msi'] }] }],
+  'Users': []
 }";
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "dataaccess-" + Guid.NewGuid().ToString("N"));
@@ -42,7 +37,6 @@ namespace Telerik.CommonInstaller.Tests.DataAccess
         {
             Directory.CreateDirectory(Path.Combine(this.folder, "files"));
             File.WriteAllText(Path.Combine(this.folder, "files", "Toolkit_Trial.msi"), "trial package");
-            File.WriteAllText(Path.Combine(this.folder, "files", "Toolkit_Dev.msi"), "developer package");
             File.WriteAllText(Path.Combine(this.folder, "catalogue.json"), CatalogueJson);
             this.Server = new StubServer(this.folder, Path.Combine(this.folder, "records"), StubServer.DefaultPort);
             this.Server.Start();

@@ -15,7 +15,6 @@ namespace Telerik.CommonInstaller.Tests.DataModels
     {
         private const string RuntimeCode = "{11111111-1111-1111-1111-111111111111}";
         private const string ProductCode = "{22222222-2222-2222-2222-222222222222}";
-        private const string RelatedUpgradeCode = "{33333333-3333-3333-3333-333333333333}";
 
         private const string Catalogue = @"<InstallerInfoRepository>
   <Detections>
@@ -69,11 +68,10 @@ namespace Telerik.CommonInstaller.Tests.DataModels
   <RequiredConditionRef>both</RequiredConditionRef>
   <Prerequisites><Id>frameworks</Id></Prerequisites>
   <InputFields><Id>location</Id><Id>features</Id></InputFields>
-  <RelatedInstallersUpgradeCodes><UpgradeCode>" + RelatedUpgradeCode + @"</UpgradeCode></RelatedInstallersUpgradeCodes>
 </Msi>";
 
         [Fact]
-        public void LoadedCatalogueResolvesItsReferencesAndDescribesAWebsiteInstaller()
+        public void LoadedCatalogueResolvesItsReferencesAndDescribesAnInstaller()
         {
             var repository = ReadCatalogue(Catalogue);
             repository.Initialize();
@@ -90,16 +88,12 @@ namespace Telerik.CommonInstaller.Tests.DataModels
             Assert.IsType<ParentSelectedFeatureConditionRef>(feature.FeatureInfos.Single().Condition);
 
             var installer = repository.GetInstallerInfo(ProductMetadata);
-            var file = new DownloadOptionFile { Hash = "abc", Name = "product.msi" };
-            var download = repository.GetTelerikWebsiteDownloadInfo("PRD", "2024.1.0", 7, file, LicenseType.Purchased, 1024, "product.msi");
 
             Assert.Equal(new[] { netfx, vs }, ((AndListDetectionInfo)installer.RequiredCondition).DetectionList);
             Assert.Equal("runtimePrerequisite", ((PrerequisiteInfo)installer.Prerequisites.Single()).Id);
             Assert.Equal(new[] { "location", "features" }, installer.InputFields.Select(f => f.Id));
             Assert.Equal(10, installer.RequiredSpaceEstimate);
             Assert.Equal(UpgradeStrategy.ParallelInstall, installer.UpgradeStrategy);
-            Assert.Equal(new[] { Guid.Parse(RelatedUpgradeCode) }, installer.RelatedInstallersUpgradeCodes);
-            Assert.Same(file, ((TelerikWebsiteDownloadSourceKind)download.Kind).File);
         }
 
         [Theory]

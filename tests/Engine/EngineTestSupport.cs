@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Telerik.CommonInstaller.Installation.Helpers;
 using Telerik.CommonInstaller.Operations;
@@ -92,80 +90,6 @@ namespace Telerik.CommonInstaller.Tests.Engine
         {
             Environment.SetEnvironmentVariable("MSI_PRODUCTS_FILE", this.previousTable);
             Directory.Delete(this.Folder, true);
-        }
-    }
-
-    /// <summary>
-    /// Serves one file over HTTP on 127.0.0.1: /ok/... answers it whole, or the byte range asked
-    /// for; /fail/... answers 503. Keeps each request's path, Range and Cookie headers.
-    /// </summary>
-    internal sealed class TestFileServer : IDisposable
-    {
-        private readonly HttpListener listener = new HttpListener();
-        private readonly byte[] content;
-
-        public TestFileServer(byte[] content)
-        {
-            this.content = content;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            this.BaseAddress = string.Format("http://127.0.0.1:{0}/", ((IPEndPoint)probe.LocalEndpoint).Port);
-            probe.Stop();
-            this.listener.Prefixes.Add(this.BaseAddress);
-            this.listener.Start();
-            new Thread(this.Serve) { IsBackground = true }.Start();
-        }
-
-        public string BaseAddress { get; private set; }
-
-        public List<string> Requests { get; } = new List<string>();
-
-        public void Dispose()
-        {
-            this.listener.Close();
-        }
-
-        private void Serve()
-        {
-            while (this.listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = this.listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                var request = context.Request;
-                lock (this.Requests)
-                {
-                    this.Requests.Add(string.Join(" ", new[] { request.Url.AbsolutePath, request.Headers["Range"], request.Headers["Cookie"] }.Where(part => part != null)));
-                }
-
-                var response = context.Response;
-                var first = 0L;
-                var last = this.content.Length - 1L;
-                if (request.Url.AbsolutePath.StartsWith("/fail/"))
-                {
-                    response.StatusCode = 503;
-                    last = -1;
-                }
-                else if (request.Headers["Range"] != null)
-                {
-                    var bounds = request.Headers["Range"].Substring("bytes=".Length).Split('-');
-                    first = long.Parse(bounds[0]);
-                    last = Math.Min(last, long.Parse(bounds[1]));
-                    response.StatusCode = 206;
-                    response.AddHeader("Content-Range", string.Format("bytes {0}-{1}/{2}", first, last, this.content.Length));
-                }
-
-                response.ContentLength64 = last - first + 1;
-                response.OutputStream.Write(this.content, (int)first, (int)(last - first + 1));
-                response.Close();
-            }
         }
     }
 }

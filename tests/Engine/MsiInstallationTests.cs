@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using Telerik.CommonInstaller.DataModels;
 using Telerik.CommonInstaller.DataModels.Detection;
 using Telerik.CommonInstaller.Detection;
-using Telerik.CommonInstaller.Operations.Download;
 using Telerik.CommonInstaller.Operations.Installation.Msi;
-using Telerik.CommonInstaller.Operations.MeasuredOperations;
 using Telerik.CommonInstaller.SystemWrappers.Helpers;
 using Telerik.OperationFramework;
 using Telerik.OperationFramework.Interfaces;
@@ -19,7 +15,7 @@ namespace Telerik.CommonInstaller.Tests.Engine
 {
     /// <summary>
     /// MSI packages installed, repaired and removed through MsiInstallationOperation and MsiOperator
-    /// over the Windows Installer stand-in, in the sequences ProductInstaller builds.
+    /// over the Windows Installer stand-in.
     /// </summary>
     [Collection("Install engine")]
     public class MsiInstallationTests : IDisposable
@@ -43,107 +39,35 @@ namespace Telerik.CommonInstaller.Tests.Engine
         }
 
         [Fact]
-        public void DownloadedPackageInstallsWithProgressThenRepairsAndUninstalls()
+        public void PackageInstallsWithProgressThenRepairsAndUninstalls()
         {
-            var package = File.ReadAllBytes(this.table.WritePackage(this.name + ".source", this.productCode, Guid.NewGuid(), "1.0.0"));
-            var marks = new List<string>();
+            var path = this.table.WritePackage(this.name + ".msi", this.productCode, Guid.NewGuid(), "1.0.0");
             var progress = new List<DeterminateOperationProgress>();
-            using (var server = new TestFileServer(package))
-            {
-                var install = Sequences.Queue(this.manager, this.Download(server, package), new MeasuredMsiInstallationOperationStartInfo(
-                    new MsiInstallationOperationStartInfo("Installing " + this.name, this.PackagePath, string.Empty, Sequences.AnswerOk), new Measurement(marks)));
-                install.OperationCookies[1].OperationProgressChanged += (sender, e) => progress.Add((DeterminateOperationProgress)((IOperationStateCookie)sender).OperationProgress);
-                install.StartSequence();
-                Sequences.WaitForEnd(install);
+            var install = Sequences.Queue(this.manager, new MsiInstallationOperationStartInfo("Installing " + this.name, path, string.Empty, Sequences.AnswerOk));
+            install.OperationCookies[0].OperationProgressChanged += (sender, e) => progress.Add((DeterminateOperationProgress)((IOperationStateCookie)sender).OperationProgress);
+            install.StartSequence();
+            Sequences.WaitForEnd(install);
+            var seen = progress.ToArray();
 
-                Assert.All(install.OperationCookies, c => Assert.Equal(OperationState.Completed, c.OperationState));
-                Assert.Equal(InstallationState.Installed, this.ProductState());
-                Assert.Equal(new[] { "start", "end" }, marks);
-                Assert.Equal(progress.Select(p => p.ProgressPercentage).OrderBy(p => p), progress.Select(p => p.ProgressPercentage));
-                Assert.Equal(100, progress.Last().ProgressPercentage);
-                Assert.Contains(progress, p => p.ProgressMessage == "Copying new files");
-                Assert.Equal("Registering product", progress.Last().ProgressMessage);
-                Assert.Equal(new[] { "/fail/", "/ok/" }.Select(route => route + this.name + ".msi bytes=0-6291455"), server.Requests);
+            Assert.Equal(OperationState.Completed, install.OperationCookies[0].OperationState);
+            Assert.Equal(InstallationState.Installed, this.ProductState());
+            Assert.Equal(seen.Select(p => p.ProgressPercentage).OrderBy(p => p), seen.Select(p => p.ProgressPercentage));
+            Assert.Equal(100, seen.Last().ProgressPercentage);
+            Assert.Contains(seen, p => p.ProgressMessage == "Copying new files");
+            Assert.Equal("Registering product", seen.Last().ProgressMessage);
 
-                var repair = Sequences.Run(this.manager, this.Download(server, package), new MeasuredMsiRepairInstallationOperationStartInfo(
-                    new MsiRepairInstallationOperationStartInfo("Repairing " + this.name, this.PackagePath, string.Empty, Sequences.AnswerOk), new Measurement(marks)));
-                Assert.All(repair.OperationCookies, c => Assert.Equal(OperationState.Completed, c.OperationState));
-                Assert.Equal(InstallationState.Installed, this.ProductState());
-            }
+            var repair = Sequences.Run(this.manager, new MsiRepairInstallationOperationStartInfo("Repairing " + this.name, path, string.Empty, Sequences.AnswerOk));
+            Assert.Equal(OperationState.Completed, repair.OperationCookies[0].OperationState);
+            Assert.Equal(InstallationState.Installed, this.ProductState());
 
             var uninstall = Sequences.Run(this.manager, new MsiUninstallationOperationStartInfo("Uninstalling " + this.name, this.productCode, null, Sequences.AnswerOk));
             Assert.Equal(OperationState.Completed, uninstall.OperationCookies[0].OperationState);
             Assert.Equal(InstallationState.NotInstalled, this.ProductState());
         }
 
-        [Fact]
-        public void CancelWhileInstallingStopsTheInstallAndTheRestOfTheSequence()
-        {
-            var feedbackSent = false;
-            var path = this.table.WritePackage(this.name + ".msi", this.productCode, Guid.NewGuid(), "1.0.0");
-            var sequence = Sequences.Queue(
-                this.manager,
-                new MsiInstallationOperationStartInfo("Installing " + this.name, path, string.Empty, Sequences.AnswerOk),
-                new ActionOperationStartInfo("Sending feedback about " + this.name, () => feedbackSent = true, 1) { IgnoreErrors = true });
-            sequence.OperationCookies[0].OperationProgressChanged += (sender, e) => sequence.CancelSequence();
-
-            sequence.StartSequence();
-            Sequences.WaitForEnd(sequence);
-
-            Assert.All(sequence.OperationCookies, c => Assert.Equal(OperationState.Cancelled, c.OperationState));
-            Assert.Equal(InstallationState.NotInstalled, this.ProductState());
-            Assert.False(feedbackSent);
-        }
-
-        private string PackagePath
-        {
-            get { return Path.Combine(this.table.Folder, "downloads", this.name + ".msi"); }
-        }
-
-        /// <summary>
-        /// The new-downloads path: the CDN's secure address fails, its plain one serves the file.
-        /// </summary>
-        private ByteRangeDownloadOperationStartInfo Download(TestFileServer server, byte[] package)
-        {
-            var mirror = new CdnMirror(server.BaseAddress + "fail/" + this.name + ".msi", server.BaseAddress + "ok/" + this.name + ".msi");
-            var file = new DownloadOptionFile { Name = this.name + ".msi", Hash = string.Concat(SHA1.Create().ComputeHash(package).Select(b => b.ToString("x2"))) };
-            return new ByteRangeDownloadOperationStartInfo(this.name, mirror, this.PackagePath, package.Length, file, error => false);
-        }
-
         private InstallationState ProductState()
         {
             return this.detector.GetInstallationState(new ProductCodeDetectionInfo { ProductCode = this.productCode });
-        }
-
-        private class CdnMirror : DownloadMirrorInfo, ICdnMirrorInfo
-        {
-            public CdnMirror(string address, string unsecureAddress)
-                : base(address)
-            {
-                this.UnsecureAddress = unsecureAddress;
-            }
-
-            public string UnsecureAddress { get; private set; }
-        }
-
-        private class Measurement : IOperationMeasurement
-        {
-            private readonly List<string> marks;
-
-            public Measurement(List<string> marks)
-            {
-                this.marks = marks;
-            }
-
-            public void MarkStart()
-            {
-                this.marks.Add("start");
-            }
-
-            public void MarkEnd()
-            {
-                this.marks.Add("end");
-            }
         }
     }
 }

@@ -27,41 +27,36 @@ namespace Telerik.CommonInstaller.Tests.ErrorLogAnalysis
   </ErrorCategories>
 </ErrorClassifier>";
 
+        /// <summary>
+        /// An MSI log against the categories file, read the way the configuration service reads
+        /// its local copy: the first category whose string the log holds wins, and a log with none
+        /// of them has no category.
+        /// </summary>
         [Fact]
-        public void NamesTheCategoryOfAnMsiLog()
+        public void TheFirstMatchingCategoryNamesTheLogWithItsOverviewAndSolutionAndNoMatchGivesNull()
         {
             var directory = Path.Combine(Path.GetTempPath(), "ErrorLogAnalysis-" + Guid.NewGuid());
             Directory.CreateDirectory(directory);
             try
             {
                 var categoriesPath = Path.Combine(directory, "ErrorCategories.xml");
-                var logPath = Path.Combine(directory, "msi_log.log");
                 File.WriteAllText(categoriesPath, Categories);
-                File.WriteAllText(logPath,
+                var analyzer = new InstallationLogAnalyzer(ReadCategories(categoriesPath).ErrorCategories);
+                var log =
                     "=== Verbose logging started: 1/2/2024  10:00:00  Build type: SHIP UNICODE 5.00.10011.00 ===\r\n" +
                     "MSI (s) (A0:B4) [10:00:05:120]: Product: Sample -- Error 1335. The cabinet file 'Data1.cab' required for this installation is corrupt and cannot be used.\r\n" +
-                    "MSI (s) (A0:B4) [10:00:05:130]: Product: Sample -- Installation failed.\r\n");
-                var analyzer = new InstallationLogAnalyzer(ReadCategories(categoriesPath).ErrorCategories);
-                var log = File.ReadAllText(logPath);
+                    "MSI (s) (A0:B4) [10:00:05:130]: Product: Sample -- Installation failed.\r\n";
 
                 Assert.Equal("DiskFull", analyzer.GetErrorCategoryName(log));
                 Assert.Equal("The disk is full.", analyzer.GetErrorOverview(log));
                 Assert.Equal("Free some space, then try again.", analyzer.GetSolution(log));
+                Assert.Equal("InstallerBusy", analyzer.GetErrorCategoryName(log + "MSI (s) (A0:B4) [10:00:06:000]: Error 1618. Another installation is in progress.\r\n"));
+                Assert.Null(analyzer.GetErrorCategoryName("Action ended: InstallFinalize. Return value 1."));
             }
             finally
             {
                 Directory.Delete(directory, true);
             }
-        }
-
-        [Theory]
-        [InlineData("Error 1335. disk full, then Error 1618. busy", "InstallerBusy")]
-        [InlineData("Action ended: InstallFinalize. Return value 1.", null)]
-        public void TheFirstMatchingCategoryWinsAndNoMatchGivesNull(string log, string expectedName)
-        {
-            var analyzer = new InstallationLogAnalyzer(((ErrorClassifier)new XmlSerializer(typeof(ErrorClassifier)).Deserialize(new StringReader(Categories))).ErrorCategories);
-
-            Assert.Equal(expectedName, analyzer.GetErrorCategoryName(log));
         }
 
         /// <summary>

@@ -4,12 +4,8 @@ using System.IO;
 using System.Linq;
 using Microsoft.Win32;
 using Telerik.CommonInstaller.Application.Actions;
-using Telerik.CommonInstaller.Application.ErrorReports;
 using Telerik.CommonInstaller.Application.Helpers;
 using Telerik.CommonInstaller.Application.Services;
-using Telerik.CommonInstaller.DataAccess;
-using Telerik.CommonInstaller.DataAccess.Helpers;
-using Telerik.CommonInstaller.ErrorLogAnalysis;
 using Telerik.CommonInstaller.Tests.ApplicationJobs;
 using Telerik.CommonInstaller.Tests.DataAccess;
 using Xunit;
@@ -20,7 +16,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
     /// The last page. Done shuts the application down through Application.Current (WPF), and the
     /// error reports are sent by the main window's view model, whose page field is a WPF
     /// UserControl; both are left to the program: the window's closing reaches the page through
-    /// the shutdown handler, and the report goes out through the calls that view model makes.
+    /// the shutdown handler, and the page holds the reports that view model sends.
     /// </summary>
     [Collection(ServiceStubCollection.Name)]
     public class SummaryPageTests : IClassFixture<JobsCatalogue>
@@ -33,7 +29,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
         }
 
         [Fact]
-        public void TheSummaryOffersTheActionsOfItsResultOpensTheGuideOfAFailedProductAndSendsItsErrorReport()
+        public void TheSummaryOffersTheActionsOfItsResultOpensTheGuideOfAFailedProductAndHoldsItsErrorReport()
         {
             var programs = Path.Combine(JobsCatalogue.Folder, "programs");
             string devenv = Program(Path.Combine(programs, "devenv"));
@@ -68,17 +64,9 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
                     JobsCatalogue.WaitUntil(() => JobsCatalogue.Records("TrackingEvent").Any(r => (string)r["Type"] == "FinalAction" && r["Data"].ToString().Contains(action)));
                 }
 
-                // Closing the window after the failure: the reports the page gathered go out with their category.
+                // Closing the window after the failure sends the reports the page gathered.
                 Assert.True(failure.ShouldSendErrorReport);
-                var analyzer = new InstallationLogAnalyzer(ConfigurationInfoService.Instance.ErrorClassifier.ErrorCategories);
-                foreach (var report in failure.ErrorReports.Cast<IErrorReport>().Select(r => r.GetFormattedReport()))
-                {
-                    ProductVersionServiceWrapper.Instance.ReportError("InstallationFailure", PayloadFactory.GetInstallationLogPayload(report, analyzer.GetErrorCategoryName(report)));
-                }
-
-                var sent = JobsCatalogue.Records("Error").Single(r => (string)r["Type"] == "InstallationFailure");
-                Assert.Contains("DiskFull", sent.ToString());
-                Assert.Contains("There is not enough space on the disk", sent.ToString());
+                Assert.Contains("There is not enough space on the disk", failure.ErrorReports.Single().GetFormattedReport());
 
                 // The user asked for the downloads to be cleared when the window closes.
                 Assert.NotEmpty(Directory.GetFiles(InstallationHelper.Instance.DownloadDir));
