@@ -118,7 +118,7 @@ namespace Telerik.CommonInstaller.Application.Actions
         public virtual void Cancel()
         {
             // Only cancels a sequence that exists and has not yet reached a finished state.
-            if (this.Initialized && (this.ActionState == ActionState.NotStarted || this.ActionState == ActionState.InProgress))
+            if (this.Initialized && !this.HasNoOperations && (this.ActionState == ActionState.NotStarted || this.ActionState == ActionState.InProgress))
                 this.SequenceCookie.CancelSequence();
         }
 
