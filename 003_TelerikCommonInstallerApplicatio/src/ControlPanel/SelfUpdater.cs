@@ -102,7 +102,14 @@ namespace Telerik.CommonInstaller.Application.ControlPanel
 
             AsyncCallback asyncCallback = delegate(IAsyncResult r)
             {
-                updateAction.EndInvoke(r);
+                try
+                {
+                    updateAction.EndInvoke(r);
+                }
+                catch (Exception ex)
+                {
+                    this.OnFailed(ex);
+                }
             };
 
             updateAction.BeginInvoke(asyncCallback, null);
@@ -193,7 +200,12 @@ namespace Telerik.CommonInstaller.Application.ControlPanel
 
         private void OnFailed(Exception exception)
         {
-            throw exception;
+            var errorInfo = new Dictionary<string, object>()
+                {
+                    { "Exception", exception.Message }
+                };
+
+            this.productVersionService.ReportMetricsAsync("ControlPanelUpdateError", errorInfo);
         }
 
         private void StartInstall()
