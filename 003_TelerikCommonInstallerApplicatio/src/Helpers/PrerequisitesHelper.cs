@@ -79,6 +79,11 @@ namespace Telerik.CommonInstaller.Application.Helpers
         private static IList<IPrerequisiteInfo> GetMissingPrerequisitesRecursive(IList<IPrerequisiteInfo> prerequisites)
         {
             var missingPrerequisites = new List<IPrerequisiteInfo>();
+            if (prerequisites == null)
+            {
+                return missingPrerequisites;
+            }
+
             // A new detector is created at each recursion level.
             var detector = new InstallationStateDetector();
 
