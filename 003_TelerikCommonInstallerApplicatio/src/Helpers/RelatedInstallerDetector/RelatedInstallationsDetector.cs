@@ -45,10 +45,10 @@ namespace Telerik.CommonInstaller.Application.Helpers.RelatedInstallerDetector
     public class RelatedProductsInstallationsDetector : RelatedInstallationsDetector
     {
         /// <summary>
-        /// This hides the base method rather than overriding it, so a call through a
-        /// RelatedInstallationsDetector reference runs the base version.
+        /// This overrides the base method, so a call through a
+        /// RelatedInstallationsDetector reference runs this version.
         /// </summary>
-        public virtual IList<RelatedInstaller> GetRelatedInstallations(IMsiInstallerInfo installer)
+        public override IList<RelatedInstaller> GetRelatedInstallations(IMsiInstallerInfo installer)
         {
             var relatedInstallers = InstallationDetectorHelper.GetRelatedInstallers(installer.UpgradeCode);
 
