@@ -146,9 +146,10 @@ namespace Telerik.CommonInstaller.Application.Helpers
         /// <returns>The version number of the given instance.</returns>
         public static System.Version GetInstanceVersion(string instanceId)
         {
-            // The Setup key is always read from the 64-bit view, whatever view the instance name
-            // came from.
-            var registryKey = SqlServerInstanceLister.RegistryOperator.OpenRegistryKey(RegistryRoot.LocalMachine, RegistryPlatform.x64, string.Format(InstanceSpecificRegistryKey, instanceId));
+            // The Setup key is read from the 64-bit view, falling back to the 32-bit view when it
+            // is absent there, whatever view the instance name came from.
+            var registryKey = SqlServerInstanceLister.RegistryOperator.OpenRegistryKey(RegistryRoot.LocalMachine, RegistryPlatform.x64, string.Format(InstanceSpecificRegistryKey, instanceId))
+                ?? SqlServerInstanceLister.RegistryOperator.OpenRegistryKey(RegistryRoot.LocalMachine, RegistryPlatform.x32, string.Format(InstanceSpecificRegistryKey, instanceId));
             if (registryKey == null)
             {
                 return null;
