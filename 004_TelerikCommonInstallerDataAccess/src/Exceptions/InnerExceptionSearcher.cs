@@ -94,14 +94,14 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
         }
 
         /// <summary>
-        /// A WebException must appear somewhere in the chain, but the SSL/TLS text is checked only
-        /// on the outer exception's message.
+        /// A WebException must appear somewhere in the chain, and the SSL/TLS text is checked
+        /// on that WebException's message.
         /// </summary>
         public static bool CheckIsSslTlsError(Exception exception)
         {
             var webException = GetInnerWebException(exception);
 
-            if (webException != null  && CheckIsSslTlsException(exception))
+            if (webException != null  && CheckIsSslTlsException(webException))
             {
                 return true;
             }
