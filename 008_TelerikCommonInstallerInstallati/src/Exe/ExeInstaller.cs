@@ -86,7 +86,7 @@ namespace Telerik.CommonInstaller.Installation.Exe
             installationProcess.StartInfo.FileName = filePath;
             // Environment variables such as %TEMP% are expanded before launch. The failure message
             // below shows the unexpanded arguments.
-            installationProcess.StartInfo.Arguments = this.DetokenizeString(arguments);
+            installationProcess.StartInfo.Arguments = this.DetokenizeString(arguments ?? string.Empty);
 
             try
             {
