@@ -85,6 +85,7 @@ namespace Telerik.CommonInstaller.Installation.Helpers
                 catch (AbandonedMutexException)
                 {
                     // normally if a mutex is abandoned then it has been removed due to a crash and is safe to be used.
+                    activeMutexAcuired = true;
                     return false;
                 }
                 finally
