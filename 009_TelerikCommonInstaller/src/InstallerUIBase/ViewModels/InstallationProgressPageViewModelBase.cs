@@ -40,6 +40,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         /// arriving before that is ignored, and the start path then handles the finish itself.
         /// </summary>
         private volatile bool navigationPending = true;
+        /// <summary>
+        /// Set under navigationSyncLock by the first OnInstallationFinished call that handles the
+        /// finish, so the finish is handled only once.
+        /// </summary>
+        private bool installationFinishedHandled;
         private ShutdownHandler shutdownHandler;
         /// <summary>
         /// Set while CancelAllActions runs so that a shutdown request during cancelling is refused
@@ -780,10 +785,12 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         {
             lock (navigationSyncLock)
             {
-                if (navigationPending)
+                if (navigationPending || installationFinishedHandled)
                 {
                     return;
                 }
+
+                installationFinishedHandled = true;
             }
 
             // Throws if StartBannerIteration was never called, because BannerIterator is still
