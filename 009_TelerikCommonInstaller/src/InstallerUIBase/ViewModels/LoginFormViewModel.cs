@@ -177,12 +177,12 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         }
 
         /// <summary>
-        /// Always opens the forgot-email-or-password link and ignores the command parameter, so
-        /// binding this command to the support link still opens that page.
+        /// Opens the link given as the command parameter, or the forgot-email-or-password link
+        /// when no parameter is given.
         /// </summary>
         private void OpenUri(object param)
         {
-            BrowserService.Instance.TryOpenUrl(ForgotEmailOrPasswordUri.ToString());
+            BrowserService.Instance.TryOpenUrl(param != null ? param.ToString() : ForgotEmailOrPasswordUri.ToString());
         }
     }
 }
