@@ -340,6 +340,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
 
         private void ShowEstimationDetails(object param)
         {
+            if (this.estimationDetailsService == null)
+            {
+                return;
+            }
+
             this.estimationDetailsService.ShowEstimationDetailsDialog(this.EstimationDetailsViewModel);
         }
 
