@@ -135,8 +135,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         {
             this.SetBusyState(true);
 
-            // Any result other than InvalidCredentials or Successful leaves the page busy, with no
-            // error shown.
+            // Any result other than InvalidCredentials or Successful clears busy and shows a
+            // general error.
             Func<AuthenticationResult> registerAction = () => AuthenticationService.Instance.Login(email, password, rememberCredentials, useRemembered);
 
             AsyncCallback callback = result =>
@@ -153,6 +153,10 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                             break;
                         case AuthenticationResult.Successful:
                             this.NavigateOnLoginSuccessful();
+                            break;
+                        default:
+                            LoginForm.Error = "Sign in could not be completed. Please try again.";
+                            this.SetBusyState(false);
                             break;
                     }
                 }));
