@@ -60,8 +60,8 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             this.dialogService = dialogService;
             this.packageEstimationRetriever = packageEstimationRetriever;
             this.diskSpaceEstimationHelper = diskSpaceEstimationHelper;
-            // May be null when the four-argument constructor is used, in which case showing
-            // estimation details would fail.
+            // May be null when the four-argument constructor is used, in which case the
+            // estimation details command is disabled.
             this.estimationDetailsService = estimationDetailsService;
             this.productSelectorViewModel = new CollectionViewModel(productCollection);
             // Runs before the selection-changed handlers are attached, so the first estimate
@@ -76,6 +76,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             this.installCommand = new DelegateCommand(PreviewSelection);
             this.checkPrivacyPolicyCommand = new DelegateCommand(this.CheckPrivacyPolicy);
             this.showEstimationDetailsCommand = new DelegateCommand(ShowEstimationDetails);
+            this.showEstimationDetailsCommand.CanExecute = this.estimationDetailsService != null;
 
             this.TrackingEnabled = true;
 
@@ -228,6 +229,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         private void ShowEstimationDetails(object param)
         {
+            if (estimationDetailsService == null)
+            {
+                return;
+            }
+
             estimationDetailsService.ShowEstimationDetailsDialog(packageEstimations);
         }
 
