@@ -71,8 +71,11 @@ namespace Telerik.OperationFramework.Operation
 
         private IEnumerable<ObservableOperation> GetCurrentOperations()
         {
-            // Copied so cancelling handlers may change the started set while it is being walked.
-            return this.startedOperations.ToArray();
+            // Started operations that have not finished yet. Copied so cancelling handlers may
+            // change the started set while it is being walked.
+            return this.startedOperations
+                .Where(o => o.Cookie.OperationState != OperationState.Completed && o.Cookie.OperationState != OperationState.Failed && o.Cookie.OperationState != OperationState.Cancelled)
+                .ToArray();
         }
 
         private void HandleOperation(ObservableOperation observableOperation)
@@ -156,6 +159,7 @@ namespace Telerik.OperationFramework.Operation
                     // started.
                     this.cancellationPending = true;
                     this.FinishOperation(observableOperation);
+                    this.CancelCurrentOperations();
                     this.HandleOperationsReadyToStart();
                     break;
                 case OperationState.Completed:
