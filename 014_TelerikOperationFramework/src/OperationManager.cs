@@ -70,6 +70,7 @@ namespace Telerik.OperationFramework
         {
             // A shared operation is only decremented, not cancelled, so other sequences using it
             // keep running. Only an unshared operation is cancelled and removed.
+            lock (this.QueuedOperations)
             lock (this.SharedOperations)
             {
                 if (this.SharedOperations.ContainsKey(operation))
