@@ -85,8 +85,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         }
 
         /// <summary>
-        /// This is true whenever the count of not-installed, checked-by-default products differs
-        /// from the total count. For example, 3 products with 2 of them counted give true.
+        /// This is true only when the count of not-installed, checked-by-default products equals
+        /// the total count. For example, 3 products with 2 of them counted give false.
         /// </summary>
         private bool CheckAreAllProductsSelectedAndNotInstalled()
         {
@@ -94,7 +94,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
 
             var notSelectedProducts = notInstalledProducts.Where(p => p.Product.IsCheckedByDefault);
 
-            return !(notSelectedProducts.Count() == this.Products.Count);
+            return notSelectedProducts.Count() == this.Products.Count;
         }
 
         /// <summary>
