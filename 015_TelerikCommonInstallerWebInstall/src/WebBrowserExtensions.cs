@@ -64,8 +64,8 @@ namespace Telerik.CommonInstaller.WebInstaller
 
         /// <summary>
         /// Subscribes when a command is set and unsubscribes when it is cleared. Changing from one
-        /// non-null command to another adds the handler a second time, so the command then runs
-        /// twice per navigation.
+        /// non-null command to another keeps a single subscription, so the command runs once per
+        /// navigation.
         /// </summary>
         private static void NavigatingChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
         {
@@ -75,6 +75,7 @@ namespace Telerik.CommonInstaller.WebInstaller
             {
                 if (e.NewValue != null)
                 {
+                    webBrowser.Navigating -= Navigating;
                     webBrowser.Navigating += Navigating;
                 }
                 else
