@@ -1,4 +1,4 @@
-// Stand-in for the vendor's SOAP ProductVersionService (the contract of 004's generated client):
+// Stand-in for the vendor's SOAP ProductVersionService (the contract of DataAccess's generated client):
 // answers from the catalogue and the shared state, and records every call.
 using System;
 using System.Linq;

@@ -4,7 +4,7 @@
 // answers from a catalogue folder and from what clients send it, and records every call.
 //
 // Start:  mono Telerik.CommonInstaller.ServiceStub.exe --catalogue <folder> [--records <folder>] [--port <port>]
-//         (records default to ./records, the port to 8733, the one in 004's ProductVersionService.config)
+//         (records default to ./records, the port to 8733, the one in DataAccess's ProductVersionService.config)
 //
 // Routes, under http://127.0.0.1:<port>/ (the base of downloads_service_base_endpoint and
 // tracking_service_base_endpoint):

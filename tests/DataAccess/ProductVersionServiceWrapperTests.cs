@@ -12,7 +12,7 @@ using Xunit;
 namespace Telerik.CommonInstaller.Tests.DataAccess
 {
     /// <summary>
-    /// The jobs of 004's ProductVersionServiceWrapper against the stand-in web services.
+    /// The jobs of DataAccess's ProductVersionServiceWrapper against the stand-in web services.
     /// </summary>
     [Collection(ServiceStubCollection.Name)]
     public class ProductVersionServiceWrapperTests

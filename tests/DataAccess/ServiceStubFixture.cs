@@ -13,7 +13,7 @@ using Xunit;
 namespace Telerik.CommonInstaller.Tests.DataAccess
 {
     /// <summary>
-    /// One stand-in server on the port of 004's embedded config (8733), answering from a catalogue
+    /// One stand-in server on the port of DataAccess's embedded config (8733), answering from a catalogue
     /// written to a temp folder, shared by the tests of one collection, which run one at a time.
     /// </summary>
     public sealed class ServiceStubFixture : IDisposable

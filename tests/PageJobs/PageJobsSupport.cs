@@ -27,7 +27,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
     /// <summary>
     /// The page view models as the main window makes them: its container registrations, with the
     /// same concrete types, and the page repository over them. The dialog services are the test's
-    /// (015's open windows); the dispatcher is the test thread's.
+    /// (WebInstaller's open windows); the dispatcher is the test thread's.
     /// </summary>
     internal sealed class Pages
     {
@@ -100,7 +100,7 @@ namespace Telerik.CommonInstaller.Tests.PageJobs
     }
 
     /// <summary>
-    /// Stands where the program opens a window: the dialog services that 015's MainWindow creates
+    /// Stands where the program opens a window: the dialog services that WebInstaller's MainWindow creates
     /// over itself (WPF), and the dialog a view model closes. It records what was shown and gives
     /// the answer the test set.
     /// </summary>
