@@ -150,8 +150,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
                                   new Uri(ProductVersionServiceWrapper.Instance.ClientSettings.TrackingServicesBaseUrl),
                                   ApplicationName);
 
-      var result = new ConfigurationFileLocator(downloadsService);
-      return result;
+      return new ConfigurationFileLocator(downloadsService);
     }
 
     /// <summary>
@@ -183,14 +182,14 @@ namespace Telerik.CommonInstaller.InstallerUIBase
         }
         else
         {
-          this.MainWindow = (Window)this.CreateInstallerDialog("Another Instance Running", "Only one instance of the Telerik Installer can be used at a time.", new List<DialogOption>() { DialogOption.OK });
+          this.MainWindow = this.CreateInstallerDialog("Another Instance Running", "Only one instance of the Telerik Installer can be used at a time.", new List<DialogOption>() { DialogOption.OK });
           return;
         }
       }
 
       if (!AdminPrivilegesChecker.CheckUserHasAdminPrivileges())
       {
-        this.MainWindow = (Window)this.CreateInstallerDialog("Privileges Required", string.Format(@"Running the {0} requires the user to have administrative privileges.", this.TelerikInstallerProductName), new List<DialogOption>() { DialogOption.OK });
+        this.MainWindow = this.CreateInstallerDialog("Privileges Required", string.Format(@"Running the {0} requires the user to have administrative privileges.", this.TelerikInstallerProductName), new List<DialogOption>() { DialogOption.OK });
         return;
       }
 
@@ -290,15 +289,15 @@ namespace Telerik.CommonInstaller.InstallerUIBase
 
     private void ShowInstallerDialog(string title, string message, IList<DialogOption> options)
     {
-      var serviceUnavailableDialog = this.CreateInstallerDialog(title, message, options);
-      this.InitializeWindow(serviceUnavailableDialog);
-      serviceUnavailableDialog.ShowDialog();
+      var dialog = this.CreateInstallerDialog(title, message, options);
+      this.InitializeWindow(dialog);
+      dialog.ShowDialog();
     }
 
     private void ReportError(Exception e, string metricsType)
     {
       var errorMessageFacotry = new ErrorMessageFactory();
-      var errorUrl = ((UrlRetriever)errorMessageFacotry).GetUrl(e);
+      var errorUrl = errorMessageFacotry.GetUrl(e);
       var exceptionMessage = MetricsHelper.GetInnerMostExceptionMessage(e);
 
       var metrics = new Dictionary<string, object>() { { "URL", errorUrl }, { "Exception", exceptionMessage } };
@@ -368,7 +367,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
                                           ? this.CreateConnectivityTroubleshootingDialog(
                                               DefaultConnectionProblemMessage, 
                                               errorMessageFactory.GetShortDescription(e.Exception), 
-                                              ((UrlRetriever)errorMessageFactory).GetUrl(e.Exception))
+                                              errorMessageFactory.GetUrl(e.Exception))
                                           : this.CreateConnectivityTroubleshootingDialog(DefaultConnectionProblemMessage);
           this.InitializeWindow(connectionProblemDialog);
           e.ShouldRetry = connectionProblemDialog.ShowDialog() == DialogOption.Retry;
@@ -401,8 +400,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase
       try
       {
         // Waits up to 3 seconds, which gives a copy that is closing time to release the mutex.
-        bool result = this.concurrencyMutex.WaitOne(TimeSpan.FromSeconds(3));
-        return result;
+        return this.concurrencyMutex.WaitOne(TimeSpan.FromSeconds(3));
       }
       catch (AbandonedMutexException)
       {

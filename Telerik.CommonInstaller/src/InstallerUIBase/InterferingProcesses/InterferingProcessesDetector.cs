@@ -43,9 +43,9 @@ namespace Telerik.CommonInstaller.InstallerUIBase.InterferingProcesses
             try
             {
                 var runningInterferingApps = new List<string>();
-                var distinctInteferingProducts = this.GetDistinctInterferingProcesses(productCodes);
+                var distinctInterferingProcesses = this.GetDistinctInterferingProcesses(productCodes);
 
-                foreach (var process in distinctInteferingProducts)
+                foreach (var process in distinctInterferingProcesses)
                 {
                     var processDetected = this.processDetector.DetectRunningProcess(process.ProcessName);
 
@@ -75,9 +75,9 @@ namespace Telerik.CommonInstaller.InstallerUIBase.InterferingProcesses
             foreach (var productCode in productCodes)
             {
                 // Product codes match case-insensitively, so "ABC" matches a configured "abc".
-                var interferingProductsForProd = this.interferingProcesses.Where(ip => ip.AffectedProducts.Any(pc => pc.Equals(productCode, StringComparison.InvariantCultureIgnoreCase))).ToList();
+                var interferingProcessesForProduct = this.interferingProcesses.Where(ip => ip.AffectedProducts.Any(pc => pc.Equals(productCode, StringComparison.InvariantCultureIgnoreCase))).ToList();
 
-                allInterferingProcesses.AddRange(interferingProductsForProd);
+                allInterferingProcesses.AddRange(interferingProcessesForProduct);
             }
 
             // One process affecting several selected products is added once per product; Distinct

@@ -243,8 +243,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
             }
 
             // Trims only the trailing newline characters added by AppendLine.
-            var result = stringBuilder.ToString().TrimEnd(Environment.NewLine.ToCharArray());
-            return result;
+            return stringBuilder.ToString().TrimEnd(Environment.NewLine.ToCharArray());
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         /// Set while CancelAllActions runs so that a shutdown request during cancelling is refused
         /// without asking the user again.
         /// </summary>
-        private bool shutdownInProgress;
+        private bool cancellationInProgress;
 
         private IList<InstallActionBase> productActions;
 
@@ -448,14 +448,14 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         }
 
         /// <summary>
-        /// Returns at once. shutdownInProgress stays true until CancelAllActions returns, and stays
+        /// Returns at once. cancellationInProgress stays true until CancelAllActions returns, and stays
         /// true if it throws.
         /// </summary>
         protected void CancelInstallationsAsync()
         {
             Action cancelAllActions = () =>
                                           {
-                                              shutdownInProgress = true;
+                                              cancellationInProgress = true;
                                               installationService.CancelAllActions();
                                           };
 
@@ -465,7 +465,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
                         try
                         {
                             cancelAllActions.EndInvoke(result);
-                            shutdownInProgress = false;
+                            cancellationInProgress = false;
                         }
                         catch (Exception ex)
                         {
@@ -656,7 +656,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
                 return;
             }
 
-            if (shutdownInProgress)
+            if (cancellationInProgress)
             {
                 e.Cancel = true;
                 return;

@@ -182,7 +182,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         /// </summary>
         private void OpenUri(object param)
         {
-            BrowserService.Instance.TryOpenUrl(param != null ? param.ToString() : ForgotEmailOrPasswordUri.ToString());
+            BrowserService.Instance.TryOpenUrl(param != null ? param.ToString() : ForgotEmailOrPasswordUri);
         }
     }
 }

@@ -211,7 +211,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.ViewModels
         {
             // Only actions with error info contribute, so the list can be empty even after a
             // failure.
-            var errorReports = summary.ActionSummaries.Where(a => a.ErrorInfo != null).Select(a => a.ErrorInfo).Cast<IProductInstallationErrorInfo>().ToList();
+            var errorReports = summary.ActionSummaries.Where(a => a.ErrorInfo != null).Select(a => a.ErrorInfo).ToList();
             return errorReports;
         }
 

@@ -137,13 +137,13 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
             // Any result other than InvalidCredentials or Successful clears busy and shows a
             // general error.
-            Func<AuthenticationResult> registerAction = () => AuthenticationService.Instance.Login(email, password, rememberCredentials, useRemembered);
+            Func<AuthenticationResult> loginAction = () => AuthenticationService.Instance.Login(email, password, rememberCredentials, useRemembered);
 
             AsyncCallback callback = result =>
             {
                 this.MainDispatcher.Invoke(new Action(() =>
                 {
-                    var authenticationResult = registerAction.EndInvoke(result);
+                    var authenticationResult = loginAction.EndInvoke(result);
 
                     switch (authenticationResult)
                     {
@@ -162,7 +162,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                 }));
             };
 
-            registerAction.BeginInvoke(callback, null);
+            loginAction.BeginInvoke(callback, null);
         }
 
         protected virtual void NavigateOnLoginSuccessful()

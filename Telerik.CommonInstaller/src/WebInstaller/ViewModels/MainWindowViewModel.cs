@@ -17,7 +17,6 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
     using Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels;
 
     using Telerik.CommonInstaller.ErrorLogAnalysis;
-    using Telerik.CommonInstaller.Application.ErrorReports;
     using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 
     /// <summary>
@@ -135,9 +134,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
                 var logAnalyzer = new InstallationLogAnalyzer(ConfigurationInfoService.Instance.ErrorClassifier.ErrorCategories);
                 foreach (var errorInfo in errorReports)
                 {
-                    // Each entry must also implement IErrorReport. If it does not, the cast
-                    // throws, and the catch below ends the loop.
-                    var formattedErrorReport = ((IErrorReport)errorInfo).GetFormattedReport();
+                    var formattedErrorReport = errorInfo.GetFormattedReport();
                     // The error category comes from the configured error classifier and is sent
                     // together with the formatted report.
                     var errorCategoryName = logAnalyzer.GetErrorCategoryName(formattedErrorReport);

@@ -204,11 +204,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         private void PreviewSelection(object param)
         {
-            var productCollection = this.productSelectorViewModel.GetNotBlockedSelectedProducts().Select(p => p.Product).Cast<ProductVersionBase>(); 
+            var selectedProductVersions = this.productSelectorViewModel.GetNotBlockedSelectedProducts().Select(p => p.Product).Cast<ProductVersionBase>(); 
 
             // Navigation to the preview happens only if the user accepts the prerequisites;
             // otherwise the page stays as it is.
-            bool consentForPrerequisitesIsGiven = PrerequisitesConsentChecker.CheckPrerequisitesConsent(productCollection, this.dialogService);
+            bool consentForPrerequisitesIsGiven = PrerequisitesConsentChecker.CheckPrerequisitesConsent(selectedProductVersions, this.dialogService);
 
             if (consentForPrerequisitesIsGiven)
             {
@@ -222,9 +222,9 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         /// </summary>
         private void UpdateEstimates()
         {
-            var products = GetPendingProductActions();
-            this.packageEstimations = this.packageEstimationRetriever.GetInstallationDetails(products);
-            this.TotalEstimation = this.diskSpaceEstimationHelper.GetTotalDiskSpaceEstimate(products);
+            var productActions = GetPendingProductActions();
+            this.packageEstimations = this.packageEstimationRetriever.GetInstallationDetails(productActions);
+            this.TotalEstimation = this.diskSpaceEstimationHelper.GetTotalDiskSpaceEstimate(productActions);
         }
 
         private void ShowEstimationDetails(object param)

@@ -177,8 +177,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
 
         private void NavigateAway()
         {
-            var temp = System.Windows.Application.Current;
-            temp.Shutdown();
+            System.Windows.Application.Current.Shutdown();
         }
 
         /// <summary>

@@ -279,11 +279,11 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         {
             this.SetBusyState(true);
 
-            Func<AuthenticationResult> registerAction = () => AuthenticationService.Instance.Login(email, password, rememberCredentials, useRemembered);
+            Func<AuthenticationResult> loginAction = () => AuthenticationService.Instance.Login(email, password, rememberCredentials, useRemembered);
 
-            registerAction.BeginInvoke((result) => this.MainDispatcher.Invoke(() =>
+            loginAction.BeginInvoke((result) => this.MainDispatcher.Invoke(() =>
             {
-                var loginResult = registerAction.EndInvoke(result);
+                var loginResult = loginAction.EndInvoke(result);
                 // Only two results are handled. Any other result leaves the page busy with no
                 // error shown.
                 switch (loginResult)
@@ -353,8 +353,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         /// </returns>
         protected virtual LoginCredential GetRememberedCredential()
         {
-            var lastLoggedEmail = AuthenticationService.Instance.LoadLoginData();
-            return lastLoggedEmail;
+            return AuthenticationService.Instance.LoadLoginData();
         }
 
         /// <summary>
@@ -364,8 +363,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         protected virtual RegistrationFormViewModel CreateRegistrationFormViewModel()
         {
             var optionalFields = this.GetRegistrationFormFieldsList();
-            var viewModel = new RegistrationFormViewModel(true, optionalFields);
-            return viewModel;
+            return new RegistrationFormViewModel(true, optionalFields);
         }
 
         /// <summary>
@@ -410,15 +408,13 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         {
             // Both conditions are needed: Busy covers a login or registration in flight, and
             // navigationPending covers a page change in flight.
-            var result = !this.Busy && !this.navigationPending;
-            return result;
+            return !this.Busy && !this.navigationPending;
         }
 
         /// <inheritdoc />
         protected override bool GetNavigateBackCanExecuteState()
         {
-            var result = !this.Busy && !this.navigationPending;
-            return result;
+            return !this.Busy && !this.navigationPending;
         }
 
         protected IList<string> GetRegistrationFormFieldsList()

@@ -309,8 +309,7 @@ namespace Telerik.CommonInstaller.InstallerUIBase.WebInstallerBase.ViewModels
         {
             var selectedProductsVersions = this.productSelectorViewModel
                                                .GetNotBlockedSelectedProducts()
-                                               .Select(p => p.Product)
-                                               .Cast<ProductVersion>();
+                                               .Select(p => p.Product);
             // Navigation happens only when CheckPrerequisitesConsent returns true through the
             // dialog service. Otherwise the user stays on this page.
             if (PrerequisitesConsentChecker.CheckPrerequisitesConsent(selectedProductsVersions, dialogService))
