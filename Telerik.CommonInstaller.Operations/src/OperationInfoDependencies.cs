@@ -216,8 +216,7 @@ namespace Telerik.CommonInstaller.Operations
         {
             previousOperationInfoIndex = -1;
 
-            // Callers check the count first, so a list of fewer than two never reaches this throw
-            // from the shown code.
+            // Callers check the count first, so a list of fewer than two never reaches this throw.
             if(operationInfos.Count < 2)
             {
                 throw new ArgumentException("OperationStartInfoBase instances count must be greater than 1.");

@@ -53,7 +53,7 @@ namespace Telerik.CommonInstaller.WebInstaller
             {
                 if (string.IsNullOrEmpty(this.collectionCode))
                 {
-                    this.collectionCode = ConfigurationManager.AppSettings["CurrentCollection"];
+                    this.collectionCode = ConfigurationManager.AppSettings[Constants.CollectionCodeSettingKey];
                 }
 
                 return this.collectionCode;
@@ -146,7 +146,7 @@ namespace Telerik.CommonInstaller.WebInstaller
             var optionPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(sizeof(int));
             try
             {
-                System.Runtime.InteropServices.Marshal.WriteInt32(optionPtr, (int)INTERNET_SUPPRESS_COOKIE_PERSIST);
+                System.Runtime.InteropServices.Marshal.WriteInt32(optionPtr, INTERNET_SUPPRESS_COOKIE_PERSIST);
                 InternetSetOption(0, INTERNET_OPTION_SUPPRESS_BEHAVIOR, optionPtr, sizeof(int));
             }
             catch { }

@@ -51,7 +51,7 @@ namespace Telerik.CommonInstaller.WebInstaller
 
             IInstallationStateDetector installationStateDetetor = new InstallationStateDetector();
             // Uses the same "CurrentCollection" setting as App.CollectionCode.
-            var productCollection = ProductService.Instance.GetProductCollection(ConfigurationManager.AppSettings["CurrentCollection"]);
+            var productCollection = ProductService.Instance.GetProductCollection(ConfigurationManager.AppSettings[Constants.CollectionCodeSettingKey]);
             DataAccess.ProductVersionServiceWrapper trackingService = DataAccess.ProductVersionServiceWrapper.Instance;
             HandledErrorMetricsReporter handledErrorMetricsReporter = new HandledErrorMetricsReporter(trackingService);
 
@@ -90,7 +90,7 @@ namespace Telerik.CommonInstaller.WebInstaller
             navigationController.NavigateToInitialPage();
 
             // Prepare the collection highlight color - parse it from the configuration and set it to the Resources
-            string collectionColorHexString = ConfigurationManager.AppSettings["CollectionColor"];
+            string collectionColorHexString = ConfigurationManager.AppSettings[Constants.CollectionColorSettingKey];
             // CollectionColor must be a string ColorConverter accepts, such as "#FF3366CC". A
             // missing or malformed value throws here, after navigation has started.
             Color collectionHighlightElementColor = (Color)ColorConverter.ConvertFromString(collectionColorHexString);

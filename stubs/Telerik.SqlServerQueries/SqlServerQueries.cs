@@ -60,7 +60,7 @@ namespace Telerik.SqlServerQueries
             {
                 for (int i = 0; i < values.Length; i++)
                 {
-                    command.Parameters.AddWithValue("@p" + i, (object)values[i] ?? DBNull.Value);
+                    command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
                 }
 
                 connection.Open();

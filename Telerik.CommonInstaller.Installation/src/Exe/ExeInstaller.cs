@@ -113,7 +113,7 @@ namespace Telerik.CommonInstaller.Installation.Exe
 
             // 3010 is the Windows Installer code for success with a restart required, so it is not
             // reported as Failure.
-            if (installationProcess.ExitCode == 3010)
+            if (installationProcess.ExitCode == (int)InstallerErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED)
             {
                 return new ExeInstallerResult(ExeInstallerResult.ResultType.RestartRequired, installationProcess.ExitCode);
             }

@@ -34,7 +34,7 @@ namespace Telerik.CommonInstaller.WebInstaller.Helpers
                 IsReadOnly = true,
                 TextWrapping = TextWrapping.Wrap,
                 VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
-                Text = string.Join(Environment.NewLine, errorReports.Select(r => ((IErrorReport)r).GetFormattedReport()))
+                Text = string.Join(Environment.NewLine, errorReports.Select(r => r.GetFormattedReport()))
             };
             dialog.ShowDialog();
         }

@@ -442,7 +442,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         
     private void TrackAutomaticLogin()
     {
-      this.trackingService.LogUserAuthenticationAsync("Login");
+      this.trackingService.LogUserAuthenticationAsync(UserAuthentication.LoginType);
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using Telerik.CommonInstaller.Application.Services;
 using Telerik.CommonInstaller.DataAccess;
+using Telerik.CommonInstaller.DataAccess.Events;
 using Telerik.CommonInstaller.DataAccess.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.Helpers;
 using Telerik.CommonInstaller.InstallerUIBase.ViewModels;
@@ -57,7 +58,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         protected override void OnRegistrationSuccessful()
         {
             this.metricsService.TrackAuthenticationRegistration();
-            this.trackingService.LogUserAuthenticationAsync("Registration");
+            this.trackingService.LogUserAuthenticationAsync(UserAuthentication.RegistrationType);
 
             base.OnRegistrationSuccessful();
         }
@@ -65,7 +66,7 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         protected override void OnLoginSuccessful()
         {
             this.metricsService.TrackAuthenticationLogin();
-            this.trackingService.LogUserAuthenticationAsync("Login");
+            this.trackingService.LogUserAuthenticationAsync(UserAuthentication.LoginType);
 
             IDictionary<string, object> payload = PayloadFactory.GetRememberCredentialsPayload(this.LoginForm.RememberCredentials);
             DataAccess.ProductVersionServiceWrapper.Instance.ReportMetricsAsync("RememberCredentials", payload);

@@ -113,8 +113,7 @@ namespace Telerik.CommonInstaller.Application.Notifications.Scheduling
         private string ReplaceBackSlash(string str)
         {
             //Remove backslash
-            var str2 = str.Replace(@"\", "_");
-            return str2;
+            return str.Replace(@"\", "_");
         }
 
         private string GetControlPanelInstallPath()
