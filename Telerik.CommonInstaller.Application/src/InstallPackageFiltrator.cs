@@ -68,8 +68,8 @@ namespace Telerik.CommonInstaller.Application
                     // fields at all it stays.
                     if (state != InstallationState.Installed)
                     {
-                        var test1 = setupFields.Where(f => f is IInstallationArbiter).Any(f => false == ((IInstallationArbiter)f).ShouldInstall);
-                        if (!test1)
+                        var isDeclinedByArbiter = setupFields.Where(f => f is IInstallationArbiter).Any(f => false == ((IInstallationArbiter)f).ShouldInstall);
+                        if (!isDeclinedByArbiter)
                         {
                             continue;
                         }

@@ -200,11 +200,11 @@ namespace Telerik.CommonInstaller.DataAccess
         {
             string url = configurationFileLocator.GetFileLocation(fileName);
 
-            using (WebResponse responseStream = WebRequest.Create(url).GetResponse())
+            using (WebResponse response = WebRequest.Create(url).GetResponse())
             {
                 // The response body is always decoded as UTF-8 regardless of any charset the
                 // server declares.
-                using (StreamReader content = new StreamReader(responseStream.GetResponseStream(), Encoding.UTF8))
+                using (StreamReader content = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
                 {
                     using (var source = new XmlTextReader(content))
                     {

@@ -279,9 +279,9 @@ namespace Telerik.CommonInstaller.DataAccess
         /// Metrics and errors share the envelope built by GetRequestData and differ only in
         /// endpoint.
         /// </summary>
-        public void ReportMetrics(string metricsType, IDictionary<string, object> errorPayload, Guid sessionId)
+        public void ReportMetrics(string metricsType, IDictionary<string, object> metricsPayload, Guid sessionId)
         {
-            var requestData = GetRequestData(metricsType, errorPayload, sessionId);
+            var requestData = GetRequestData(metricsType, metricsPayload, sessionId);
             ExecutePostRequest(metricsEndpoint, requestData);
         }
 

@@ -59,7 +59,7 @@ namespace Telerik.CommonInstaller.DataAccess
 
         void LogStepTiming(StepTiming data, Guid sessionId);
 
-        void ReportMetrics(string metricsType, IDictionary<string, object> errorPayload, Guid sessionId);
+        void ReportMetrics(string metricsType, IDictionary<string, object> metricsPayload, Guid sessionId);
 
         void ReportError(string errorType, IDictionary<string, object> errorPayload, Guid sessionId);
     }

@@ -8,7 +8,7 @@ namespace Telerik.CommonInstaller.DataModels
         /// <summary>
         /// A missing or unknown type gives Other.
         /// </summary>
-        public static ProductType ToProductTypes(string productType)
+        public static ProductType ToProductType(string productType)
         {
             ProductType result;
             return System.Enum.TryParse(productType, true, out result) ? result : ProductType.Other;

@@ -132,18 +132,18 @@ namespace Telerik.CommonInstaller.DataModels
             {
                 if (Detections[i] is AndListDetectionInfo)
                 {
-                    var algo = (AndListDetectionInfo) Detections[i];
+                    var andList = (AndListDetectionInfo) Detections[i];
                     // Each list entry may refer only to detections declared earlier in Detections,
                     // because Take(i) searches just the entries before it. A reference to a later
                     // entry, or an id matching none or several earlier entries, makes Single
                     // throw. Declaration order in the XML therefore matters, and nested And, Or
                     // and Not conditions resolve bottom-up in one pass.
-                    algo.DetectionList = algo.DetectionRefList.Select(detectionRef => Detections.Take(i).Single(x => x.Id == detectionRef.Id)).ToArray();
+                    andList.DetectionList = andList.DetectionRefList.Select(detectionRef => Detections.Take(i).Single(x => x.Id == detectionRef.Id)).ToArray();
                 }
                 else if (Detections[i] is OrListDetectionInfo)
                 {
-                    var olao = (OrListDetectionInfo) Detections[i];
-                    olao.DetectionList = olao.DetectionRefList.Select(detectionRef => Detections.Take(i).Single(x => x.Id == detectionRef.Id)).ToArray();
+                    var orList = (OrListDetectionInfo) Detections[i];
+                    orList.DetectionList = orList.DetectionRefList.Select(detectionRef => Detections.Take(i).Single(x => x.Id == detectionRef.Id)).ToArray();
                 }
                 else if (Detections[i] is NotDetectionInfo)
                 {
@@ -159,10 +159,10 @@ namespace Telerik.CommonInstaller.DataModels
             {
                 if (inputField is Installation.Features.FeatureSetFieldInfo)
                 {
-                    var featureSetInfo = (Installation.Features.FeatureSetFieldInfo) inputField;
-                    if (featureSetInfo.FeatureSetInfo != null)
+                    var featureSetField = (Installation.Features.FeatureSetFieldInfo) inputField;
+                    if (featureSetField.FeatureSetInfo != null)
                     {
-                        foreach (var feature in GetFeatureFlatList(featureSetInfo.FeatureSetInfo.FeatureInfos))
+                        foreach (var feature in GetFeatureFlatList(featureSetField.FeatureSetInfo.FeatureInfos))
                         {
                             if (feature.GlobalFeatureId != null)
                             {

@@ -12,7 +12,7 @@ namespace Telerik.CommonInstaller.ProductInfoService
     /// <summary>
     /// Resolved relative to the executing assembly's folder, not the working directory.
     /// </summary>
-    private static readonly string productsInstallStrategiesKey = @"Resources\ProductInstallStrategies.xml";
+    private static readonly string productInstallStrategiesPath = @"Resources\ProductInstallStrategies.xml";
 
     private static readonly ProductInstallStrategyService instance = new ProductInstallStrategyService();
 
@@ -38,7 +38,7 @@ namespace Telerik.CommonInstaller.ProductInfoService
         if (this.productInstallStrategyList == null)
         {
           string assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-          string productsInstallStrategyPath = Path.Combine(assemblyFolder, productsInstallStrategiesKey);
+          string productsInstallStrategyPath = Path.Combine(assemblyFolder, productInstallStrategiesPath);
 
           this.productInstallStrategyList = DeserializeObject<ProductInstallStrategyList>(productsInstallStrategyPath);
         }

@@ -40,16 +40,16 @@ namespace Telerik.OperationFramework
             // Every info is first resolved to an existing or new operation, and an info equal to
             // one already queued reuses it. Two equal infos in the same sequence make
             // Dictionary.Add throw ArgumentException.
-            var disposableOperations = new Dictionary<OperationStartInfoBase, ObservableOperation>();
+            var sequenceOperations = new Dictionary<OperationStartInfoBase, ObservableOperation>();
             foreach(OperationStartInfoBase operationInfo in operationInfos)
             {
                 var observableOperation = this.GetOperation(operationInfo);
-                disposableOperations.Add(operationInfo, observableOperation);
+                sequenceOperations.Add(operationInfo, observableOperation);
             }
 
             // Dependencies are resolved only after all infos are registered, because each lookup
             // needs every key present.
-            var operations = new OperationDependencies(operationInfos, disposableOperations);
+            var operations = new OperationDependencies(operationInfos, sequenceOperations);
 
             var sequence = new OperationSequence(operations);
             // The manager handles cancelling and finishing so that shared counts and the queue

@@ -44,11 +44,11 @@ namespace Telerik.OperationFramework
 		{
 			get
 			{
-				return this.operationStage;
+				return this.operationState;
 			}
 			set
 			{
-				this.operationStage = value;
+				this.operationState = value;
 				this.RaiseOperationStateChanged();
 			}
 		}
@@ -209,7 +209,7 @@ namespace Telerik.OperationFramework
 		private EventHandler operationProgressChanged;
 
 		private OperationProgress operationProgress;
-		private OperationState operationStage;
+		private OperationState operationState;
 		private OperationBase operation;
 
 		private string operationTitle;

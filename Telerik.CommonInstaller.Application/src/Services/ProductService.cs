@@ -291,7 +291,7 @@ namespace Telerik.CommonInstaller.Application.Services
 
         private ProductVersion CreateProductVersionNew(Product product, ProductVersionWithLicense version, Release release)
         {
-            ProductType type = DataConverters.ToProductTypes(product.Type);
+            ProductType type = DataConverters.ToProductType(product.Type);
             DevelopmentStage developmentStage = DataConverters.ToDevelopmentStage(release.DevelopmentStage);
             LicenseType licenceType = DataModelLicenceTypeExtensions.GetApplicationLayerLicenseType(release.DownloadType.ToString());
             ProductInstallInfo productInstallInfo = this.CreateProductInstallInfoNew(product.ProductId, release, version);
@@ -329,7 +329,7 @@ namespace Telerik.CommonInstaller.Application.Services
                 developmentStage = DataConverters.ToDevelopmentStage(release.DevelopmentStage);
             }
 
-            ProductType type = DataConverters.ToProductTypes(product.Type);
+            ProductType type = DataConverters.ToProductType(product.Type);
             // The license type and the date shown come from the user's licensed version, whereas
             // CreateProductVersionNew takes them from the release.
             LicenseType licencePurchaseType = DataModelLicenceTypeExtensions.GetApplicationLayerLicenseType(version.LicenseType);

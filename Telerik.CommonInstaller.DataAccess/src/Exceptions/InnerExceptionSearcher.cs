@@ -42,19 +42,19 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
         /// <summary>
         /// Returns the outermost match in the chain, or null when there is none.
         /// </summary>
-        public static Exception GetFirstInnerExceptionOfType<Type>(Exception e)
+        public static Exception GetFirstInnerExceptionOfType<TException>(Exception e)
         {
             if (e == null)
             {
                 return null;
             }
 
-            if (e is Type)
+            if (e is TException)
             {
                 return e;
             }
 
-            return GetFirstInnerExceptionOfType<Type>(e.InnerException);
+            return GetFirstInnerExceptionOfType<TException>(e.InnerException);
         }
 
         /// <summary>
@@ -62,22 +62,22 @@ namespace Telerik.CommonInstaller.DataAccess.Exceptions
         /// C. Each level searches the rest of the chain again, so cost grows with the square of the
         /// depth.
         /// </summary>
-        public static Exception GetInnerMostExceptionOfType<Type>(Exception e)
+        public static Exception GetInnerMostExceptionOfType<TException>(Exception e)
         {
             if (e == null)
             {
                 return null;
             }
 
-            if (GetInnerMostExceptionOfType<Type>(e.InnerException) == null)
+            if (GetInnerMostExceptionOfType<TException>(e.InnerException) == null)
             {
-                if (e is Type)
+                if (e is TException)
                 {
                     return e;
                 }
             }
 
-            return GetInnerMostExceptionOfType<Type>(e.InnerException);
+            return GetInnerMostExceptionOfType<TException>(e.InnerException);
         }
 
         public static bool CheckSslTlsErrorExists(Exception[] exceptions)

@@ -217,9 +217,9 @@ namespace Telerik.CommonInstaller.DataAccess.RestClient
 
             if (options.RequestBody.Length != 0)
             {
-                using (Stream streamWriter = request.GetRequestStream())
+                using (Stream requestStream = request.GetRequestStream())
                 {
-                    streamWriter.Write(options.RequestBody, 0, options.RequestBody.Length);
+                    requestStream.Write(options.RequestBody, 0, options.RequestBody.Length);
                 }
             }
 
@@ -299,8 +299,8 @@ namespace Telerik.CommonInstaller.DataAccess.RestClient
 
             try
             {
-                using (Stream streamWriter = request.GetRequestStream())
-                using (StreamWriter sw = new StreamWriter(streamWriter))
+                using (Stream requestStream = request.GetRequestStream())
+                using (StreamWriter sw = new StreamWriter(requestStream))
                 {
                     sw.Write(requestPayload);
                 }

@@ -27,9 +27,9 @@ namespace Telerik.CommonInstaller.Operations.Helpers
             // open for writing.
             using (var fileStream = new FileStream(fileLocation, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                using (var sha1Hash = SHA1.Create())
+                using (var sha1 = SHA1.Create())
                 {
-                    byte[] hash = sha1Hash.ComputeHash(fileStream);
+                    byte[] hash = sha1.ComputeHash(fileStream);
 
                     for (int i = 0; i < hash.Length; i++)
                     {

@@ -224,8 +224,8 @@ namespace Telerik.CommonInstaller.WebInstaller.Navigation
         {
             if (CurrentPageViewModel is SummaryPageViewModel)
             {
-                SummaryPageViewModel summarySummarypageViewModel = (SummaryPageViewModel) CurrentPageViewModel;
-                switch (summarySummarypageViewModel.OverallFinishedState)
+                SummaryPageViewModel summaryPageViewModel = (SummaryPageViewModel) CurrentPageViewModel;
+                switch (summaryPageViewModel.OverallFinishedState)
                 {
                     case FinishState.Failed:
                         return "Failure";

@@ -150,21 +150,21 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
             bool isSqlServerConfigurationCorrect = true;
             var errorDescription = new System.Text.StringBuilder();
 
-            foreach (var demos in this.DemosCustomizationViewModel.Products)
+            foreach (var productWithDemos in this.DemosCustomizationViewModel.Products)
             {
-                if (demos.DemosFeatureViewModel.IsSelected && demos.DemosFeatureViewModel.RequiresSqlServer)
+                if (productWithDemos.DemosFeatureViewModel.IsSelected && productWithDemos.DemosFeatureViewModel.RequiresSqlServer)
                 {
-                    demos.DemosFeatureViewModel.SqlServerFieldViewModel.Validate();
-                    if (demos.DemosFeatureViewModel.SqlServerFieldViewModel.ContainsErrors)
+                    productWithDemos.DemosFeatureViewModel.SqlServerFieldViewModel.Validate();
+                    if (productWithDemos.DemosFeatureViewModel.SqlServerFieldViewModel.ContainsErrors)
                     {
                         // An error the user may ignore still goes into the message but leaves the
                         // configuration counted as correct.
-                        if (!demos.DemosFeatureViewModel.SqlServerFieldViewModel.IgnoreValidationError)
+                        if (!productWithDemos.DemosFeatureViewModel.SqlServerFieldViewModel.IgnoreValidationError)
                         {
                             isSqlServerConfigurationCorrect = false;
                         }
 
-                        var productError = string.Format("{0} demos: {1}", demos.Name, demos.DemosFeatureViewModel.SqlServerFieldViewModel.Error);
+                        var productError = string.Format("{0} demos: {1}", productWithDemos.Name, productWithDemos.DemosFeatureViewModel.SqlServerFieldViewModel.Error);
                         errorDescription.AppendLine(productError);
                     }
                 }
@@ -197,11 +197,11 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         /// </summary>
         private void UpdateSqlFields()
         {
-            foreach (var demos in this.DemosCustomizationViewModel.Products)
+            foreach (var productWithDemos in this.DemosCustomizationViewModel.Products)
             {
-                if (demos.DemosFeatureViewModel.IsSelected && demos.DemosFeatureViewModel.RequiresSqlServer)
+                if (productWithDemos.DemosFeatureViewModel.IsSelected && productWithDemos.DemosFeatureViewModel.RequiresSqlServer)
                 {
-                    demos.DemosFeatureViewModel.SqlServerFieldViewModel.UpdateField();
+                    productWithDemos.DemosFeatureViewModel.SqlServerFieldViewModel.UpdateField();
                 }
             }
         }

@@ -251,9 +251,9 @@ namespace Telerik.CommonInstaller.WebInstaller.ViewModels
         private void UpdateControlPanelViewModel()
         {
             bool shouldSelectControlPanel = this.ProductsSelector.GetNotBlockedSelectedProducts().Any();
-            bool shouldCheckFreeCpCheckBox = !this.ControlPanelViewModel.IsReadOnly;
+            bool isControlPanelChecked = !this.ControlPanelViewModel.IsReadOnly;
 
-            bool isSelectionInvalid = ((shouldCheckFreeCpCheckBox && !shouldSelectControlPanel) || (!shouldCheckFreeCpCheckBox && shouldSelectControlPanel));
+            bool isSelectionInvalid = ((isControlPanelChecked && !shouldSelectControlPanel) || (!isControlPanelChecked && shouldSelectControlPanel));
             if (isSelectionInvalid)
             {
                 this.ControlPanelViewModel.UpdateState(shouldSelectControlPanel);

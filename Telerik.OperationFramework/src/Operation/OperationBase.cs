@@ -215,46 +215,46 @@ namespace Telerik.OperationFramework.Operation
         {
             // The combined delegate is read once, so a handler removed during the call does not
             // affect this raise.
-            var spcp = this.events[this.completedEventKey] as EventHandler<EventArgs>;
-            if (spcp != null)
+            var handler = this.events[this.completedEventKey] as EventHandler<EventArgs>;
+            if (handler != null)
             {
-                spcp(this, args);
+                handler(this, args);
             }
         }
 
         private void RaiseFailed(OperationFailedEventArgs args)
         {
-            var spcp = this.events[this.failedEventKey] as EventHandler<OperationFailedEventArgs>;
-            if (spcp != null)
+            var handler = this.events[this.failedEventKey] as EventHandler<OperationFailedEventArgs>;
+            if (handler != null)
             {
-                spcp(this, args);
+                handler(this, args);
             }
         }
 
         private void RaiseCancelled(EventArgs args)
         {
-            var spcp = this.events[this.cancelledEventKey] as EventHandler<EventArgs>;
-            if (spcp != null)
+            var handler = this.events[this.cancelledEventKey] as EventHandler<EventArgs>;
+            if (handler != null)
             {
-                spcp(this, args);
+                handler(this, args);
             }
         }
 
         private void RaiseStarted()
         {
-            var spcp = this.events[this.startedEventKey] as EventHandler;
-            if (spcp != null)
+            var handler = this.events[this.startedEventKey] as EventHandler;
+            if (handler != null)
             {
-                spcp(this, EventArgs.Empty);
+                handler(this, EventArgs.Empty);
             }
         }
 
         private void RaiseSuspended()
         {
-            var spcp = this.events[this.suspendedEventKey] as EventHandler;
-            if (spcp != null)
+            var handler = this.events[this.suspendedEventKey] as EventHandler;
+            if (handler != null)
             {
-                spcp(this, EventArgs.Empty);
+                handler(this, EventArgs.Empty);
             }
         }
 
@@ -262,10 +262,10 @@ namespace Telerik.OperationFramework.Operation
         {
             var args = new ProgressChangedEventArgs(progress);
 
-            var spcp = this.events[this.progressChangedChangedEventKey] as EventHandler<ProgressChangedEventArgs>;
-            if (spcp != null)
+            var handler = this.events[this.progressChangedChangedEventKey] as EventHandler<ProgressChangedEventArgs>;
+            if (handler != null)
             {
-                spcp(this, args);
+                handler(this, args);
             }
         }
 

@@ -15,7 +15,7 @@ namespace Telerik.OperationFramework.ResourceOperation
         /// Guards working, cancelledBeforeWork and cancelled against a cancel racing the
         /// slot-acquired callback.
         /// </summary>
-        private object workOperation = new object();
+        private object workLock = new object();
         private bool cancelledBeforeWork;
         private bool working;
 
@@ -59,7 +59,7 @@ namespace Telerik.OperationFramework.ResourceOperation
 
         protected override void OnFinish()
         {
-            lock (workOperation)
+            lock (workLock)
             {
                 this.OnFinishWork();
                 this.working = false;
@@ -78,7 +78,7 @@ namespace Telerik.OperationFramework.ResourceOperation
             this.OnStarted();
             this.resourceToken = token;
 
-            lock (workOperation)
+            lock (workLock)
             {
                 // A cancel that came while waiting for the slot lands here; the slot is released
                 // at once instead of starting work.
@@ -96,7 +96,7 @@ namespace Telerik.OperationFramework.ResourceOperation
 
         protected override void OnCancelAsync()
         {
-            lock (workOperation)
+            lock (workLock)
             {
                 // Repeat cancels are ignored, so OnCancelWork or OnCancelled runs at most once.
                 if (cancelled)

@@ -212,9 +212,9 @@ namespace Telerik.CommonInstaller.Application.DataModel.ControlPanel
                 return result;
             }
 
-            foreach (var ed in externalReferences)
+            foreach (var externalReference in externalReferences)
             {
-                result.Add(ed.Title, ed.Url);
+                result.Add(externalReference.Title, externalReference.Url);
             }
 
             return result;

@@ -92,9 +92,9 @@ namespace Telerik.CommonInstaller.WebInstaller.Controls.ViewModels
         {
             var notInstalledProducts = this.Products.Where(p => !this.ProductIsInstalled(p));
 
-            var notSelectedProducts = notInstalledProducts.Where(p => p.Product.IsCheckedByDefault);
+            var selectedNotInstalledProducts = notInstalledProducts.Where(p => p.Product.IsCheckedByDefault);
 
-            return notSelectedProducts.Count() == this.Products.Count;
+            return selectedNotInstalledProducts.Count() == this.Products.Count;
         }
 
         /// <summary>

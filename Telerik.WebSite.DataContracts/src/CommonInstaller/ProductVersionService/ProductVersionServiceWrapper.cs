@@ -48,28 +48,28 @@ namespace Telerik.CommonInstaller.ProductVersionService
             // between the read and the swap.
             add
             {
-                EventHandler<ErrorEventArgs> eventHandler = this.webExceptionOccurred;
-                EventHandler<ErrorEventArgs> eventHandler2;
+                EventHandler<ErrorEventArgs> current = this.webExceptionOccurred;
+                EventHandler<ErrorEventArgs> expected;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ErrorEventArgs> value2 = (EventHandler<ErrorEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref this.webExceptionOccurred, value2, eventHandler2);
+                    expected = current;
+                    EventHandler<ErrorEventArgs> updated = (EventHandler<ErrorEventArgs>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref this.webExceptionOccurred, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != expected);
             }
             // Same compare-and-swap loop as add, removing the handler instead.
             remove
             {
-                EventHandler<ErrorEventArgs> eventHandler = this.webExceptionOccurred;
-                EventHandler<ErrorEventArgs> eventHandler2;
+                EventHandler<ErrorEventArgs> current = this.webExceptionOccurred;
+                EventHandler<ErrorEventArgs> expected;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler<ErrorEventArgs> value2 = (EventHandler<ErrorEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref this.webExceptionOccurred, value2, eventHandler2);
+                    expected = current;
+                    EventHandler<ErrorEventArgs> updated = (EventHandler<ErrorEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref this.webExceptionOccurred, updated, expected);
                 }
-                while (eventHandler != eventHandler2);
+                while (current != expected);
             }
         }
 
@@ -172,15 +172,15 @@ namespace Telerik.CommonInstaller.ProductVersionService
 
         public virtual UserCredential GetUserCredential(UserCredential userCredential)
         {
-            UserCredential userCredential2 = this.GetExecuteWebServiceCallResult(() => this.ProductVersionService.Authenticate(userCredential, this.SessionGuid));
-            if (userCredential2 != null)
+            UserCredential verifiedUserCredential = this.GetExecuteWebServiceCallResult(() => this.ProductVersionService.Authenticate(userCredential, this.SessionGuid));
+            if (verifiedUserCredential != null)
             {
                 // The returned credential is marked remembered and its password cleared, so the
                 // plain password is not kept in memory.
-                userCredential2.IsRemembered = true;
-                userCredential2.Password = string.Empty;
+                verifiedUserCredential.IsRemembered = true;
+                verifiedUserCredential.Password = string.Empty;
             }
-            return userCredential2;
+            return verifiedUserCredential;
         }
 
         public virtual UserRegistrationResult RegisterNewUser(string firstName, string lastName, string email, string country, string company)
@@ -352,25 +352,25 @@ namespace Telerik.CommonInstaller.ProductVersionService
             {
                 throw new ProductVersionServiceException(ex.Detail);
             }
-            catch (FaultException ex2)
+            catch (FaultException ex)
             {
-                throw new ProductVersionServiceException(ServiceExceptionMessage, ex2);
+                throw new ProductVersionServiceException(ServiceExceptionMessage, ex);
             }
-            catch(WebException ex3)
+            catch(WebException ex)
             {
-                this.HandleConnectivityException(ex3, isCritical, webServiceCall);
+                this.HandleConnectivityException(ex, isCritical, webServiceCall);
             }
-            catch(CommunicationException ex3)
+            catch(CommunicationException ex)
             {
-                this.HandleConnectivityException(ex3, isCritical, webServiceCall);
+                this.HandleConnectivityException(ex, isCritical, webServiceCall);
             }
-            catch(TimeoutException ex3)
+            catch(TimeoutException ex)
             {
-                this.HandleConnectivityException(ex3, isCritical, webServiceCall);
+                this.HandleConnectivityException(ex, isCritical, webServiceCall);
             }
-            catch (Exception ex4)
+            catch (Exception ex)
             {
-                throw new ProductVersionServiceException(ServiceExceptionMessage, ex4);
+                throw new ProductVersionServiceException(ServiceExceptionMessage, ex);
             }
         }
 
