@@ -361,18 +361,18 @@ namespace Telerik.CommonInstaller.Application
                 // installer type this method yields nothing, so no prior versions are removed
                 // before installing it.
                 var relatedInstallations = this.UpgradeHelper.GetRelatedInstallations(msiInstaller);
-                var hasSameOrOlderVersion = false;
-                var hasSameVersion = false;
+                var isConflictingVersion = false;
+                var isIdenticalVersion = false;
 
                 foreach (var relatedInstallation in relatedInstallations)
                 {
                     // Each iteration overwrites both flags, so they describe only the current
                     // related installation; an uninstall is yielded for every conflicting or
                     // identical installer found, not just the last one.
-                    hasSameOrOlderVersion = relatedInstallation.Relation == InstallerRelation.ConflictingVersion;
-                    hasSameVersion = relatedInstallation.Relation == InstallerRelation.Identical;
+                    isConflictingVersion = relatedInstallation.Relation == InstallerRelation.ConflictingVersion;
+                    isIdenticalVersion = relatedInstallation.Relation == InstallerRelation.Identical;
 
-                    if (hasSameOrOlderVersion || hasSameVersion)
+                    if (isConflictingVersion || isIdenticalVersion)
                     {
                         yield return this.CreateUninstallOperation(relatedInstallation.Installer, true);
                     }
@@ -760,7 +760,7 @@ namespace Telerik.CommonInstaller.Application
                 var measuredInstallation =
                     new MeasuredInstallationHelper(fileId, downloadInfo, webLicenseType, userCredentials, filePath, !isModify);
 
-                var operation = new MeasuredMsiInstallationOperationStartInfo(currentOperationInfo as MsiInstallationOperationStartInfo, measuredInstallation);
+                var operation = new MeasuredMsiInstallationOperationStartInfo(msiInfo, measuredInstallation);
 
                 return operation;
             }
@@ -781,7 +781,7 @@ namespace Telerik.CommonInstaller.Application
                 var measuredInstallation =
                     new MeasuredInstallationHelper(fileId, downloadInfo, webLicenseType, userCredentials, filePath, false);
 
-                var operation = new MeasuredMsiRepairInstallationOperationStartInfo(currentOperationInfo as MsiRepairInstallationOperationStartInfo, measuredInstallation);
+                var operation = new MeasuredMsiRepairInstallationOperationStartInfo(msiInfo, measuredInstallation);
 
                 return operation;
             }
@@ -798,7 +798,7 @@ namespace Telerik.CommonInstaller.Application
             if (msiInfo != null)
             {
                 var measuredInstallation = new MeasuredInstallationHelperNew(downloadSource, !isModify);
-                var operation = new MeasuredMsiInstallationOperationStartInfo(currentOperationInfo as MsiInstallationOperationStartInfo, measuredInstallation);
+                var operation = new MeasuredMsiInstallationOperationStartInfo(msiInfo, measuredInstallation);
 
                 return operation;
             }
@@ -815,7 +815,7 @@ namespace Telerik.CommonInstaller.Application
             if (msiInfo != null)
             {
                 var measuredInstallation = new MeasuredInstallationHelperNew(downloadSource, false);
-                var operation = new MeasuredMsiRepairInstallationOperationStartInfo(currentOperationInfo as MsiRepairInstallationOperationStartInfo, measuredInstallation);
+                var operation = new MeasuredMsiRepairInstallationOperationStartInfo(msiInfo, measuredInstallation);
 
                 return operation;
             }

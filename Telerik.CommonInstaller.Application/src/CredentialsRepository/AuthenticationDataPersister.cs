@@ -167,23 +167,23 @@ namespace Telerik.CommonInstaller.Application.CredentialsRepository
         {
             // Creates the key if it is missing. When encryption returns null the value is not
             // written and the old value stays.
-            var releaseRegistryKey = this.registryOperator.CreateRegistryKey(SystemWrappers.Registry.RegistryRoot.CURRENT_USER, SystemWrappers.Registry.RegistryPlatform.Windows32Bit, TelerikRegistryKeyName);
+            var telerikRegistryKey = this.registryOperator.CreateRegistryKey(SystemWrappers.Registry.RegistryRoot.CURRENT_USER, SystemWrappers.Registry.RegistryPlatform.Windows32Bit, TelerikRegistryKeyName);
             var encryptedValue = stringEncryptor.Encrypt(value, entropy);
             if (encryptedValue != null)
             {
-                releaseRegistryKey.SetValue(valueName, encryptedValue);
+                telerikRegistryKey.SetValue(valueName, encryptedValue);
             }
         }
         private string GetRegistryValue(string valueName)
         {
             // This opens the key and does not create it, so reading before any save returns null.
-            var releaseRegistryKey = this.registryOperator.OpenRegistryKey(SystemWrappers.Registry.RegistryRoot.CURRENT_USER, SystemWrappers.Registry.RegistryPlatform.Windows32Bit, TelerikRegistryKeyName);
-            if (releaseRegistryKey == null)
+            var telerikRegistryKey = this.registryOperator.OpenRegistryKey(SystemWrappers.Registry.RegistryRoot.CURRENT_USER, SystemWrappers.Registry.RegistryPlatform.Windows32Bit, TelerikRegistryKeyName);
+            if (telerikRegistryKey == null)
             {
                 return null;
             }
             // Any value that is not a string is treated as missing.
-            var encryptedValue = releaseRegistryKey.GetValue(valueName) as string;
+            var encryptedValue = telerikRegistryKey.GetValue(valueName) as string;
             if (encryptedValue == null)
             {
                 return null;

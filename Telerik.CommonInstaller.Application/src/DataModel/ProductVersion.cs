@@ -400,9 +400,9 @@ namespace Telerik.CommonInstaller.Application.DataModel
            
             foreach (var currentInstaller in installedMsiInstallersCurrentProduct)
             {
-                foreach (var installerCodeToCheck in installedMsiInstallersProductVersionToCheck)
+                foreach (var installerToCheck in installedMsiInstallersProductVersionToCheck)
                 {
-                    relations.Add(currentInstaller.GetRelation(installerCodeToCheck));
+                    relations.Add(currentInstaller.GetRelation(installerToCheck));
                 }
             }
 

@@ -37,10 +37,10 @@ namespace Telerik.CommonInstaller.Application.Encryption
         {
             try
             {
-                var encryptedData = this.encoding.GetBytes(userData);
+                var userDataBytes = this.encoding.GetBytes(userData);
                 // CurrentUser scope means only the same Windows user can decrypt the result. The
                 // same entropy must be passed again to Decrypt.
-                var protectedData = ProtectedData.Protect(encryptedData, entropy, DataProtectionScope.CurrentUser);
+                var protectedData = ProtectedData.Protect(userDataBytes, entropy, DataProtectionScope.CurrentUser);
                 return Convert.ToBase64String(protectedData);
             }
             catch (Exception)

@@ -74,15 +74,15 @@ namespace Telerik.CommonInstaller.Application.Estimation
 
             // Product packages come after all prerequisites in the result, grouped by product in
             // the order of the actions.
-            foreach (var ppc in productPackageInfos)
+            foreach (var productPackageInfo in productPackageInfos)
             {
-                foreach (var package in ppc.Packages)
+                foreach (var package in productPackageInfo.Packages)
                 {
                     estimates.Add(
                         new PackageEstimate(
                             packageName: package.Installer.Name,
-                            productName: ppc.Product.Name,
-                            productGroupName: ppc.Product.Group,
+                            productName: productPackageInfo.Product.Name,
+                            productGroupName: productPackageInfo.Product.Group,
                             dependentPackages: new string[0],
                             downloadEstimate: this.diskSpaceEstimationHelper.GetDownloadSpaceEstimate(package),
                             installEstimate: this.diskSpaceEstimationHelper.GetInstallSpaceEstimate(package, true),

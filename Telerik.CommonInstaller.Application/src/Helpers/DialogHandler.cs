@@ -62,13 +62,13 @@ namespace Telerik.CommonInstaller.Application.Helpers
 
 		private bool CheckShouldRetryDownload(RequestedDialogType dialogType, string dialogTitle, string lastDownloadError)
 		{
-			DialogRequestedEventArgs dre = new DialogRequestedEventArgs(dialogType,
+			DialogRequestedEventArgs dialogRequestedEventArgs = new DialogRequestedEventArgs(dialogType,
 				dialogTitle, lastDownloadError, InstallerMessageButtons.RetryCancel);
-			this.RaiseDialogRequested(dre);
+			this.RaiseDialogRequested(dialogRequestedEventArgs);
 
 			// Only an explicit Retry counts as a retry; Cancel, closing the dialog or having no
 			// subscriber all give false.
-			return dre.DialogResult == DialogOption.Retry;
+			return dialogRequestedEventArgs.DialogResult == DialogOption.Retry;
 		}
 
 		/// <summary>

@@ -49,10 +49,10 @@ namespace Telerik.CommonInstaller.Application.Services
         /// </summary>
         public virtual void ShowDialog(string title, string message)
         {
-            this.RaiseBrowserFailedToStart(title, message);
+            this.RaiseMessageRequested(title, message);
         }
 
-        private void RaiseBrowserFailedToStart(string title, string message)
+        private void RaiseMessageRequested(string title, string message)
         {
             if (this.messageRequested != null)
             {

@@ -66,10 +66,10 @@ namespace Telerik.CommonInstaller.Application.DataModel.Fields
         /// <returns>The arguments needed for Sitefinity Run Installer</returns>
         public override string GetArguments()
         {            
-            var postInstallField = (RunSitefinityInputFieldInfo)this.FieldInfo;
+            var runSitefinityFieldInfo = (RunSitefinityInputFieldInfo)this.FieldInfo;
             // Placeholder {0} receives the user name and {1} the hashed key. The format string
             // comes from the field info.
-            var result = string.Format(postInstallField.SitefinityParametersFormatString, this.authenticationService.CurrentUserCredential.Name, this.authenticationService.CurrentUserCredential.HashedKey);
+            var result = string.Format(runSitefinityFieldInfo.SitefinityParametersFormatString, this.authenticationService.CurrentUserCredential.Name, this.authenticationService.CurrentUserCredential.HashedKey);
 
             return result;
         }

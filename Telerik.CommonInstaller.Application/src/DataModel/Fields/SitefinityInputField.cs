@@ -77,9 +77,9 @@ namespace Telerik.CommonInstaller.Application.DataModel.Fields
         public string EncryptPassword(string email, string password)
         {
            var entropy = System.Text.Encoding.UTF8.GetBytes(email + DateTime.Now.Year.ToString());
-           var password2 = System.Text.Encoding.UTF8.GetBytes(password);
+           var passwordBytes = System.Text.Encoding.UTF8.GetBytes(password);
            return System.Convert.ToBase64String(
-                System.Security.Cryptography.ProtectedData.Protect(password2, entropy, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+                System.Security.Cryptography.ProtectedData.Protect(passwordBytes, entropy, System.Security.Cryptography.DataProtectionScope.CurrentUser));
         } 
     }
 }
