@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.CommonInstaller.Application.ErrorReports;
 using Telerik.CommonInstaller.Application.ErrorReports.ProductInstallation;
 using Telerik.CommonInstaller.InstallerUIBase.Dialogs.Interfaces;
 
